@@ -1,0 +1,6 @@
+/// <summary>
+/// Base type for effects that react to player input.
+/// </summary>
+public abstract class ActiveEffect : Effect
+{
+}

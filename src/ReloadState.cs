@@ -1,0 +1,25 @@
+/// <summary>
+/// Reloads once on entry, then waits until ammo is available before chasing again.
+/// </summary>
+public class ReloadState : BaseState
+{
+    private Shooter _shooter;
+
+    public ReloadState(Shooter shoot)
+    {
+        _shooter = shoot;
+    }
+
+    public override void Enter()
+    {
+        _shooter.Reaload();
+    }
+
+    public override void Update()
+    {
+        if(_shooter.ammoCount > 0)
+        {
+            fsm.SetState<RunToPlayer>();
+        }
+    }
+}

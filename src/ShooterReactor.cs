@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ShooterReactor : MonoBehaviour
+{
+    [SerializeField] Shooter shooter;
+
+    public void OnReload()
+    {
+        shooter.EndReaload();
+    }
+}
