@@ -40,7 +40,7 @@ public class Character : MonoBehaviour
         effectController.OnPerformedPassiveEffects -= SetParamsToMax;
     }
 
-    public void GetDamage(int damage, Character sender)
+    public void GetDamage(int damage, Character sender = null)
     {
         _currentHealth -= damage;
 
