@@ -1,0 +1,125 @@
+// Unity's part, host side: the scenes the game loads by name, built as their scene files would be,
+// with only the objects and fields the code reads.
+using System;
+using CamInteractions;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.UI;
+using Zenject;
+using static Build;
+
+public static class GameScenes
+{
+    public static void Register(GameAssets assets, GamePrefabs prefabs)
+    {
+        Engine.RegisterScene("GameOperationScene", () => GameOperation(assets, prefabs));
+        Engine.RegisterScene("StartRoom", () => Room<StartLocationBootstraper>("StartRoom", prefabs, StartRoom));
+        Engine.RegisterScene("ArenaRoom", () => Room<ArenaLocationBootstraper>("ArenaRoom", prefabs, (b, r) => Set(b, "enemySpawns", new Transform[0])));
+        Engine.RegisterScene("BossRoom", () => Room<ArenaLocationBootstraper>("BossRoom", prefabs, (b, r) => Set(b, "enemySpawns", new Transform[0])));
+        Engine.RegisterScene("UpgradeRoom", () => Room<UpgradeLocationBootstraper>("UpgradeRoom", prefabs, (b, r) => { }));
+        Engine.RegisterScene("EndRoom", () => Room<EndLocationBootstraper>("EndRoom", prefabs, (b, r) => { }));
+        Engine.RegisterScene("LoseGameScene", () => Obj("LoseGame"));
+        Engine.RegisterScene("EndGameScene", () => Obj("EndGame"));
+    }
+
+    private static void GameOperation(GameAssets assets, GamePrefabs prefabs)
+    {
+        var context = Obj("SceneContext");
+        var sceneContext = context.AddComponent<SceneContext>();
+        var inputInstaller = context.AddComponent<InputControllerInstaller>();
+        var playerInstaller = context.AddComponent<PlayerInstaller>();
+        var mapInstaller = Add<GameManagerInstaller>(context, ("rows", 10), ("columns", 10), ("locs", assets.Locations));
+        var upgradeInstaller = Add<UpgradeRepoInstaller>(context, ("effects", assets.Upgrades));
+        var portInstaller = context.AddComponent<CoroutinePortInstaller>();
+        sceneContext.Installers.AddRange(new MonoInstaller[] { inputInstaller, playerInstaller, mapInstaller, upgradeInstaller, portInstaller });
+        portInstaller.coroutinePort = Obj("CoroutinePort").AddComponent<CoroutinePort>();
+
+        var player = Obj("Player", null, new Vector3(0, 1.05f, 0));
+        var cc = player.AddComponent<CharacterController>();
+        cc.radius = 0.4f;
+        var effects = Add<EffectListController>(player, ("baseEffects", assets.BaseEffects));
+        var character = Add<Character>(player, ("effectController", effects));
+        var controller = player.AddComponent<PlayerController>();
+        var rotater = player.AddComponent<CamRotater>();
+        var pivot = Obj("CameraPivot", player.transform, new Vector3(0, 0.6f, 0));
+        var camObj = Obj("Main Camera", pivot.transform);
+        camObj.tag = "MainCamera";
+        var cam = camObj.AddComponent<Camera>();
+        Add<CamInteractor>(camObj, ("cam", cam), ("layerMask", (LayerMask)Physics.AllLayers), ("distance", 4f));
+        Set(rotater, "cam", camObj.transform);
+        Set(playerInstaller, "cam", pivot.transform);
+        var playerData = Add<Player>(player, ("enterDuration", 1f), ("playerCamera", cam), ("enter", Clip("enter", 1f)), ("exit", Clip("exit", 1f)));
+        var hands = Obj("Hands", camObj.transform, new Vector3(0, -0.3f, 0.5f));
+        var handAnimator = hands.AddComponent<Animator>();
+        Add<HandAnimation>(hands, ("player", character), ("playerController", controller), ("animator", handAnimator));
+        Add<PlayAudioOnAttack>(hands, ("player", character), ("playerController", controller), ("walkAudio", Audio(hands, Clip("steps", 0.5f), true)),
+            ("attackClips", new[] { Clip("attack1", 0.4f), Clip("attack2", 0.4f), Clip("attack3", 0.4f) }));
+
+        var hud = Canvas("HUD");
+        var skills = new SkillButtonOnHUD[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var slot = Ui($"Skill{"ZXC"[i]}", hud, new Vector2(-100 + 100 * i, -460), new Vector2(80, 80));
+            skills[i] = Add<SkillButtonOnHUD>(slot.gameObject, ("skillSprite", Image("Sprite", slot, Vector2.zero, new Vector2(80, 80), false)),
+                ("skillRecoil", Image("Cooldown", slot, Vector2.zero, new Vector2(80, 80), true, 0)));
+        }
+        var bar = Ui("HealthBar", hud, new Vector2(-700, -460), new Vector2(300, 30)).gameObject.AddComponent<Slider>();
+        Add<PlayerHud>(hud.gameObject, ("hpText", Text("Health", hud, new Vector2(-700, -420))), ("hpBar", bar), ("skills", skills),
+            ("player", character), ("effects", effects));
+
+        var overlay = Ui("MapOverlay", hud, Vector2.zero, new Vector2(400, 400), false);
+        var loader = Add<LocationLoader>(Obj("LocationLoader"), ("face", overlay.gameObject.AddComponent<GridLayoutGroup>()), ("pref", prefabs.Cell),
+            ("duration", 1.5f));
+
+        var music = Audio(Obj("BattleMusic"), Clip("battle", 120f), true);
+
+        Add<Bootstraper>(Obj("Bootstraper"), ("playerData", playerData), ("locationLoader", loader), ("playerConfig", assets.PlayerConfig),
+            ("camConfig", assets.CamConfig), ("playerController", controller), ("camRotater", rotater), ("player", character), ("battleMusic", music));
+    }
+
+    private static readonly (LocationDoors side, string field, float yaw)[] Sides =
+    {
+        (LocationDoors.Forward, "DoorFWD", 0), (LocationDoors.Backward, "DoorBWD", 180),
+        (LocationDoors.Left, "DoorLFT", 270), (LocationDoors.Right, "DoorRGT", 90),
+    };
+
+    /// <summary>A room: a 20 by 20 floor, a door on each side, a fall zone below, and its bootstraper.</summary>
+    private static void Room<T>(string name, GamePrefabs prefabs, Action<T, Transform> parts) where T : LocationBootstraper
+    {
+        var root = Obj(name).transform;
+        Box(Obj("Floor", root, new Vector3(0, -0.5f, 0)), new Vector3(20, 1, 20));
+        var ui = Canvas("RoomUI", root);
+        var boot = root.gameObject.AddComponent<T>();
+        foreach (var (side, field, yaw) in Sides)
+        {
+            var rot = Quaternion.Euler(0, yaw, 0);
+            var dir = rot * Vector3.forward;
+            var door = Obj($"Door{side}", root, dir * 10.3f + Vector3.up * 1.5f, yaw);
+            Box(door, new Vector3(3, 3, 0.5f));
+            Set(boot, field, Add<DoorFromRoom>(door, ("door", side), ("timeToOpen", 1.5f),
+                ("uiInteractZone", Image($"Ring{side}", ui, Vector2.zero, new Vector2(60, 60), false, 0)),
+                ("exitPoint", Obj($"Exit{side}", root, dir * 8 + Vector3.up * 1.05f, yaw + 180).transform),
+                ("enterPoint", Obj($"Enter{side}", root, dir * 10 + Vector3.up * 1.65f, yaw).transform),
+                ("doorParent", Obj($"DoorParent{side}", root, dir * 10 + Vector3.up * 1.5f, yaw).transform),
+                ("destroyableDoor", prefabs.BreakableDoor), ("closedDoor", prefabs.ClosedDoor)));
+        }
+        var fall = Obj("FallZone", root, new Vector3(0, -12, 0));
+        Box(fall, new Vector3(80, 2, 80), true);
+        Add<RespawnOnContact>(fall, ("locationBootstraper", boot));
+        parts(boot, root);
+    }
+
+    private static void StartRoom(StartLocationBootstraper boot, Transform root)
+    {
+        var animCamera = Obj("IntroCamera", root, new Vector3(0, 4, -8));
+        animCamera.tag = "MainCamera";
+        animCamera.AddComponent<Camera>();
+        animCamera.SetActive(false);
+        var director = Add<PlayableDirector>(Obj("Intro", root), ("duration", 3.0));
+        director.stopped += _ => boot.EndStartAnimation();
+        Set(boot, "startGameDirectior", director);
+        Set(boot, "animCamera", animCamera);
+        Set(boot, "restartTarget", Obj("RestartPoint", root, new Vector3(0, 1.05f, 0)).transform);
+    }
+}

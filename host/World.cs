@@ -1,0 +1,96 @@
+// Unity's part, host side: starts the player with the scenes, prefabs and assets registered, and
+// carries out the typed commands.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Zenject;
+using Object = UnityEngine.Object;
+
+public static class World
+{
+    public const string FirstScene = "GameOperationScene";
+    public static GameAssets Assets { get; private set; }
+    public static bool Quit { get; private set; }
+
+    /// <summary>A clean world with everything registered, and the first scene on its way.</summary>
+    public static void Start(int seed, string firstScene = FirstScene)
+    {
+        Engine.Reset();
+        UnityEngine.Random.InitState(seed);
+        Quit = false;
+        Engine.QuitRequested += () => Quit = true;
+        Assets = new GameAssets();
+        var prefabs = new GamePrefabs(Assets);
+        GameScenes.Register(Assets, prefabs);
+        SceneManager.LoadSceneAsync(firstScene);
+        Engine.Frame();
+    }
+
+    /// <summary>Carries out one command line; returns what it prints.</summary>
+    public static string Command(string line)
+    {
+        var parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return "";
+        float F(int i) => float.Parse(parts[i], CultureInfo.InvariantCulture);
+        switch (parts[0])
+        {
+            case "wait": Engine.Wait(F(1)); return "";
+            case "show": return Show();
+            case "quit": Quit = true; return "";
+            default: return $"unknown command: {line}";
+        }
+    }
+
+    public static GameManager Map => Object.FindFirstObjectByType<SceneContext>()?.Container?.Resolve<GameManager>();
+
+    public static string Show()
+    {
+        var sb = new StringBuilder();
+        sb.AppendLine($"scenes: {string.Join(", ", Engine.LoadedSceneNames)}");
+        var player = Object.FindFirstObjectByType<Player>();
+        var map = Map;
+        if (player != null)
+        {
+            var p = player.transform.position;
+            var room = map?.GetLocation(map.CurrentRow, map.CurrentColumn);
+            sb.AppendLine(FormattableString.Invariant($"player: room {room?.location} ({map?.CurrentRow}, {map?.CurrentColumn}) at ({p.x:F1}, {p.y:F1}, {p.z:F1}) yaw {player.PlayerCtrl?.CamController.Cam.eulerAngles.y:F0}"));
+        }
+        foreach (var t in Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None))
+            if (t.text != "") sb.AppendLine($"text {t.name}: {t.text}");
+        foreach (var s in Object.FindObjectsByType<Slider>(FindObjectsSortMode.None))
+            sb.AppendLine(FormattableString.Invariant($"slider {s.name}: {s.value:0.#}/{s.maxValue:0.#}"));
+        foreach (var i in Object.FindObjectsByType<Image>(FindObjectsSortMode.None))
+            if (i.fillAmount > 0 && i.fillAmount < 1) sb.AppendLine(FormattableString.Invariant($"image {i.transform.parent?.name}/{i.name}: {i.fillAmount:P0} filled"));
+        var fader = Object.FindFirstObjectByType<Fader>();
+        if (fader != null)
+        {
+            var cof = ((Material)Build.Get(fader, "mat")).GetFloat("_FadeCof");
+            sb.AppendLine($"screen: {(cof >= 0.999f ? "covered" : cof <= -0.999f ? "clear" : "fading")}");
+        }
+        var overlay = Object.FindObjectsByType<LocationLoader>(FindObjectsSortMode.None).Select(l => (GridLayoutGroup)Build.Get(l, "face")).FirstOrDefault();
+        if (overlay != null && overlay.gameObject.activeInHierarchy && map != null)
+        {
+            sb.AppendLine("map (@ you, # visited, + room, . none):");
+            var cells = overlay.GetComponentsInChildren<LocationLoaderCell>();
+            for (int r = 0; r < map.Rows; r++)
+            {
+                var row = new StringBuilder("  ");
+                for (int c = 0; c < map.Columns; c++)
+                {
+                    var cell = cells[r * map.Columns + c];
+                    var roomImage = (Image)Build.Get(cell, "room");
+                    row.Append(((Image)Build.Get(cell, "player")).gameObject.activeSelf ? '@'
+                        : roomImage.color == Color.black ? '.' : roomImage.color == Color.white ? '#' : '+');
+                }
+                sb.AppendLine(row.ToString());
+            }
+        }
+        return sb.ToString().TrimEnd();
+    }
+}
