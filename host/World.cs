@@ -43,9 +43,25 @@ public static class World
             case "wait": Engine.Wait(F(1)); return "";
             case "show": return Show();
             case "quit": Quit = true; return "";
+            case "press": case "release":
+                if (parts.Length < 2 || !Keys.TryGetValue(parts[1], out var path)) return $"unknown key: {line}";
+                InputSystem.SetButton(path, parts[0] == "press");
+                return "";
+            case "look":
+                InputSystem.SetMouseDelta(new Vector2(F(1), F(2)));
+                Engine.Frame();
+                InputSystem.SetMouseDelta(Vector2.zero);
+                return "";
             default: return $"unknown command: {line}";
         }
     }
+
+    private static readonly System.Collections.Generic.Dictionary<string, string> Keys = new System.Collections.Generic.Dictionary<string, string>
+    {
+        ["w"] = "<Keyboard>/w", ["a"] = "<Keyboard>/a", ["s"] = "<Keyboard>/s", ["d"] = "<Keyboard>/d",
+        ["space"] = "<Keyboard>/space", ["shift"] = "<Keyboard>/leftShift", ["ctrl"] = "<Keyboard>/leftCtrl",
+        ["e"] = "<Keyboard>/e", ["z"] = "<Keyboard>/z", ["x"] = "<Keyboard>/x", ["c"] = "<Keyboard>/c", ["lmb"] = "<Mouse>/leftButton",
+    };
 
     public static GameManager Map => Object.FindFirstObjectByType<SceneContext>()?.Container?.Resolve<GameManager>();
 
