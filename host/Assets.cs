@@ -32,6 +32,7 @@ public class GameAssets
         PlayerStats = Stats("PlayerStats", 100, 10, 10, 0);
         DoorStats = Stats("DoorStats", 30, 0, 0, 0);
         ExtraStats = Skill(Stats("Iron Skin", 20, 5, 2, 10), "Iron Skin", "+20 health, +5 damage, +10 armour");
+        ExtraStats.isCanBeMoreThanOne = true;
         BaseAttack = Asset<BaseAttackEffectSO>("BaseAttack", ("halfCube", new Vector3(1, 1, 1)), ("animations", new[] { "Attack1", "Attack2", "Attack3" }));
         Dash = Asset<DashEffectSO>("Dash");
         React = Asset<ReactEffectSO>("React", ("force", 8f), ("localPositionOnDeath", new Vector3(0, -0.5f, 0)),
@@ -41,7 +42,7 @@ public class GameAssets
         Heal = Skill(Asset<HealEffectSO>("Heal", ("clip", Clip("heal", 1f))), "Heal", "Restore 20 health");
         Spit = Skill(Asset<SpitEffectSO>("Spit", ("clip", Clip("spit", 1f)), ("spitDuration", 0.05f)), "Spit", "Spit that bursts where it lands");
         Poison = Asset<PoisonEffectSO>("Poison");
-        PoisonSpit = Skill(Asset<PoisonSpitEffectSO>("PoisonSpit", ("clip", Clip("poison", 1f)), ("poisonTime", 3.5f), ("poisonEffect", Poison),
+        PoisonSpit = Skill(Asset<PoisonSpitEffectSO>("PoisonSpit", ("clip", Clip("poison", 1f)), ("poisonTime", 2.5f), ("poisonEffect", Poison),
             ("spitDuration", 0.05f)), "Poison Spit", "Poisons what is around where it lands");
         Meteor = Skill(Asset<MeteorEffectSO>("Meteor", ("explosionClip", Clip("meteor", 1.5f))), "Meteor", "Crouch in the air to pound the ground");
         DoubleJump = Skill(Asset<DoubleJumpEffectSO>("DoubleJump"), "Double Jump", "Jump once more in the air");

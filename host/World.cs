@@ -22,6 +22,10 @@ public static class World
     public static void Start(int seed, string firstScene = FirstScene)
     {
         Engine.Reset();
+        // A new play session starts with the game's statics cleared, as Unity's domain reload does.
+        foreach (var type in typeof(Bootstraper).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly && !f.FieldType.IsValueType) f.SetValue(null, null);
         UnityEngine.Random.InitState(seed);
         Quit = false;
         Engine.QuitRequested += () => Quit = true;
@@ -77,6 +81,9 @@ public static class World
             var room = map?.GetLocation(map.CurrentRow, map.CurrentColumn);
             sb.AppendLine(FormattableString.Invariant($"player: room {room?.location} ({map?.CurrentRow}, {map?.CurrentColumn}) at ({p.x:F1}, {p.y:F1}, {p.z:F1}) yaw {player.PlayerCtrl?.CamController.Cam.eulerAngles.y:F0}"));
         }
+        foreach (var c in Object.FindObjectsByType<Character>(FindObjectsSortMode.None))
+            if (c.gameObject != player?.gameObject)
+                sb.AppendLine(FormattableString.Invariant($"character {c.name}: {c.CurrentHealth}/{c.MaxHealth} at ({c.transform.position.x:F1}, {c.transform.position.y:F1}, {c.transform.position.z:F1})"));
         foreach (var t in Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None))
             if (t.text != "") sb.AppendLine($"text {t.name}: {t.text}");
         foreach (var s in Object.FindObjectsByType<Slider>(FindObjectsSortMode.None))

@@ -19,6 +19,33 @@ public static class Play
         World.Command($"release {key}");
     }
 
+    /// <summary>Press and release on the next frame.</summary>
+    public static void Tap(string key)
+    {
+        Key(key, true);
+        Engine.Frame();
+        Key(key, false);
+    }
+
+    /// <summary>The breakable door of the start room's forward side, after walking up to it.</summary>
+    public static Character WalkToForwardDoor(Player player)
+    {
+        Hold("w", 1.7f);
+        Engine.Wait(1f);
+        return System.Linq.Enumerable.Single(Object.FindObjectsByType<DoorDestroyLogic>(FindObjectsSortMode.None),
+            d => d.transform.position.z > 9).GetComponent<Character>();
+    }
+
+    /// <summary>Puts the player at a point facing a yaw, as the game's respawn does.</summary>
+    public static void Place(Player player, Vector3 position, float yaw)
+    {
+        var target = new GameObject("Target").transform;
+        target.position = position;
+        target.rotation = Quaternion.Euler(0, yaw, 0);
+        player.SetBaseOnPostion(target);
+        Engine.Frame();
+    }
+
     public static void Key(string key, bool down) => World.Command($"{(down ? "press" : "release")} {key}");
 
     /// <summary>Distance walked forward, along the view, in a second of holding the keys.</summary>
