@@ -15,10 +15,20 @@ public static class GameScenes
     {
         Engine.RegisterScene("GameOperationScene", () => GameOperation(assets, prefabs));
         Engine.RegisterScene("StartRoom", () => Room<StartLocationBootstraper>("StartRoom", prefabs, StartRoom));
-        Engine.RegisterScene("ArenaRoom", () => Room<ArenaLocationBootstraper>("ArenaRoom", prefabs, (b, r) => Set(b, "enemySpawns", new Transform[0])));
-        Engine.RegisterScene("BossRoom", () => Room<ArenaLocationBootstraper>("BossRoom", prefabs, (b, r) => Set(b, "enemySpawns", new Transform[0])));
+        Engine.RegisterScene("ArenaRoom", () => Room<ArenaLocationBootstraper>("ArenaRoom", prefabs,
+            (b, r) => Spawns(b, r, new Vector3(-5, 1, -5), new Vector3(5, 1, -5), new Vector3(5, 1, 5))));
+        Engine.RegisterScene("BossRoom", () => Room<ArenaLocationBootstraper>("BossRoom", prefabs, (b, r) =>
+        {
+            prefabs.ZoneGroups(r);
+            Spawns(b, r, new Vector3(0, 1, 0));
+        }));
         Engine.RegisterScene("UpgradeRoom", () => Room<UpgradeLocationBootstraper>("UpgradeRoom", prefabs, (b, r) => { }));
-        Engine.RegisterScene("EndRoom", () => Room<EndLocationBootstraper>("EndRoom", prefabs, (b, r) => { }));
+        Engine.RegisterScene("EndRoom", () => Room<EndLocationBootstraper>("EndRoom", prefabs, (b, r) =>
+        {
+            var exit = Obj("Exit", r, new Vector3(0, 1.5f, -7));
+            Box(exit, new Vector3(4, 3, 1), true);
+            Add<EndGameOnContact>(exit, ("locationBootstraper", b));
+        }));
         Engine.RegisterScene("LoseGameScene", () => Obj("LoseGame"));
         Engine.RegisterScene("EndGameScene", () => Obj("EndGame"));
     }
@@ -108,6 +118,13 @@ public static class GameScenes
         Box(fall, new Vector3(80, 2, 80), true);
         Add<RespawnOnContact>(fall, ("locationBootstraper", boot));
         parts(boot, root);
+    }
+
+    private static void Spawns(ArenaLocationBootstraper boot, Transform room, params Vector3[] points)
+    {
+        var spawns = new Transform[points.Length];
+        for (int i = 0; i < points.Length; i++) spawns[i] = Obj($"Spawn{i}", room, points[i]).transform;
+        Set(boot, "enemySpawns", spawns);
     }
 
     private static void StartRoom(StartLocationBootstraper boot, Transform root)

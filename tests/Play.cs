@@ -36,6 +36,17 @@ public static class Play
             d => d.transform.position.z > 9).GetComponent<Character>();
     }
 
+    /// <summary>Breaks the start room's forward door with three hits and walks through it to the next room.</summary>
+    public static void BreakForwardDoorAndGoThrough(Player player)
+    {
+        var door = WalkToForwardDoor(player);
+        for (int i = 0; i < 3; i++) { Tap("lmb"); Engine.Wait(0.7f); }
+        Hold("e", 2f);
+        Engine.Wait(4f);
+    }
+
+    public static GameManager Map => ServiceLocator.Instance.GetService<GameManager>();
+
     /// <summary>Puts the player at a point facing a yaw, as the game's respawn does.</summary>
     public static void Place(Player player, Vector3 position, float yaw)
     {

@@ -109,8 +109,9 @@ namespace CamInteractions
                         // True means the interaction finished, so it is stopped and released.
                         if (enter.UpdateInteractProgress(Time.deltaTime))
                         {
-                            enter?.OnStopInteract();
+                            var finished = enter;
                             enter = null;
+                            finished.OnStopInteract();
                         }
                     }
                     else

@@ -1,0 +1,156 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class RoomTests
+{
+    private static Character[] Enemies() => Object.FindObjectsByType<EnemyDeath>(FindObjectsSortMode.None).Select(e => e.GetComponent<Character>()).ToArray();
+    private static DoorFromRoom[] Doors() => Object.FindObjectsByType<DoorFromRoom>(FindObjectsSortMode.None);
+    private static Image Ring(DoorFromRoom door) => (Image)Build.Get(door, "uiInteractZone");
+    private static void KillEnemies() { foreach (var e in Enemies()) e.GetDamage(1000); Engine.Wait(0.2f); }
+
+    [Fact]
+    public void J11_HoldingEAtAnOpenDoorTakesThePlayerToTheNeighbouringRoom()
+    {
+        var player = Play.StartRun();
+        var door = Play.WalkToForwardDoor(player);
+        for (int i = 0; i < 3; i++) { Play.Tap("lmb"); Engine.Wait(0.7f); }
+        var forward = Doors().Single(d => d.Door == LocationDoors.Forward);
+        Assert.True(Ring(forward).gameObject.activeSelf);
+        Play.Key("e", true);
+        Engine.Wait(0.75f);
+        Assert.InRange(Ring(forward).fillAmount, 0.4f, 0.6f);
+        Engine.Wait(0.8f);
+        var cam = Camera.main.transform;
+        Engine.Wait(0.5f);
+        Assert.True(cam.position.z > 9f);
+        Engine.Wait(0.6f);
+        Play.Key("e", false);
+        Assert.Equal(new[] { "GameOperationScene", "ArenaRoom" }, Engine.LoadedSceneNames);
+        Assert.Equal((6, 5), (Play.Map.CurrentRow, Play.Map.CurrentColumn));
+        Assert.Contains("@", World.Show().Split('\n')[^7]);
+        Engine.Wait(3f);
+        Assert.Equal(-8f, player.transform.position.z, 1);
+        Assert.Contains("screen: clear", World.Show());
+        KillEnemies();
+        var start = player.transform.position;
+        Play.WalkSecond(player, "w");
+        Assert.True(player.transform.position.z > start.z + 3f);
+        var location = Play.Map.GetLocation(6, 5);
+        foreach (var closed in Doors().Where(d => (location.doors & d.Door) == 0))
+        {
+            Assert.Contains(((Transform)Build.Get(closed, "doorParent")).Cast<Transform>(), t => t.name == "ClosedDoor(Clone)");
+            closed.OnPointerEnter();
+            Assert.False(Ring(closed).gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void J12_AKilledDoorLeavesShrinkingDebrisAndStaysDestroyedOnBothSides()
+    {
+        var player = Play.StartRun();
+        var door = Play.WalkToForwardDoor(player);
+        int sounds = Object.FindObjectsByType<AudioController>(FindObjectsSortMode.None).Length;
+        door.GetDamage(30, player.PlayerChar);
+        var debris = Object.FindFirstObjectByType<DestroyDoorElementFromTime>();
+        Assert.Equal(sounds + 1, Object.FindObjectsByType<AudioController>(FindObjectsSortMode.None).Length);
+        Engine.Wait(1f);
+        Assert.True(door == null);
+        Assert.InRange(debris.transform.localScale.x, 0.5f, 0.9f);
+        Engine.Wait(3f);
+        Assert.True(debris == null);
+        Assert.Equal(LocationDoors.Forward, Play.Map.GetLocation(5, 5).destroyedDoors);
+        Assert.Equal(LocationDoors.Backward, Play.Map.GetLocation(6, 5).destroyedDoors);
+        Play.Hold("e", 2f);
+        Engine.Wait(4f);
+        Assert.DoesNotContain(Object.FindObjectsByType<DoorDestroyLogic>(FindObjectsSortMode.None), d => d.transform.position.z < -9);
+    }
+
+    [Fact]
+    public void J13_ArenaSpawnsAndLocksOnFirstVisitOnlyAndOpensWhenCleared()
+    {
+        var player = Play.StartRun();
+        var music = (AudioSource)Build.Get(Object.FindFirstObjectByType<Bootstraper>(), "battleMusic");
+        Assert.False(music.isPlaying);
+        Play.BreakForwardDoorAndGoThrough(player);
+        Assert.True(music.isPlaying);
+        Assert.Equal(3, Enemies().Length);
+        Assert.All(Doors(), d => Assert.False(d.isCanOpen));
+        Enemies()[0].GetDamage(1000);
+        Engine.Wait(0.2f);
+        Assert.All(Doors(), d => Assert.False(d.isCanOpen));
+        KillEnemies();
+        Assert.All(Doors(), d => Assert.True(d.isCanOpen));
+        World.Command("look 1800 0");
+        Play.Hold("e", 2f);
+        Engine.Wait(4f);
+        Assert.Equal((5, 5), (Play.Map.CurrentRow, Play.Map.CurrentColumn));
+        Assert.False(music.isPlaying);
+        World.Command("look 1800 0");
+        Play.Hold("e", 2f);
+        Engine.Wait(4f);
+        Assert.Equal((6, 5), (Play.Map.CurrentRow, Play.Map.CurrentColumn));
+        Assert.Empty(Enemies());
+        Assert.All(Doors(), d => Assert.True(d.isCanOpen));
+    }
+
+    [Fact]
+    public void J14_AFallCostsHealthAndRespawnsAtTheEntryOrLosesTheRun()
+    {
+        var player = Play.StartRun();
+        Play.Hold("a", 2.6f);
+        Engine.Wait(1.5f);
+        Assert.Equal(80, player.PlayerChar.CurrentHealth);
+        Assert.DoesNotContain("screen: clear", World.Show());
+        Engine.Wait(1.5f);
+        Assert.Equal(new Vector3(0, 1, 0), player.transform.position);
+        Play.BreakForwardDoorAndGoThrough(player);
+        KillEnemies();
+        int health = player.PlayerChar.CurrentHealth;
+        Play.Hold("d", 2.6f);
+        Engine.Wait(3f);
+        Assert.Equal(health - 20, player.PlayerChar.CurrentHealth);
+        Assert.Equal(-8f, player.transform.position.z, 1);
+        player.PlayerChar.GetDamage(player.PlayerChar.CurrentHealth - 15);
+        Play.Hold("d", 2.6f);
+        Engine.Wait(3f);
+        Assert.Equal(new[] { "LoseGameScene" }, Engine.LoadedSceneNames);
+    }
+
+    [Fact]
+    public void J15_TheEndRoomStopsTheMusicAndItsExitEndsTheGame()
+    {
+        var player = Play.StartRun(3);
+        var map = Play.Map;
+        var sides = new[] { (LocationDoors.Forward, 1, 0), (LocationDoors.Backward, -1, 0), (LocationDoors.Left, 0, -1), (LocationDoors.Right, 0, 1) };
+        var from = new System.Collections.Generic.Dictionary<(int, int), ((int, int) cell, LocationDoors door)>();
+        var queue = new System.Collections.Generic.Queue<(int r, int c)>(new[] { (5, 5) });
+        var end = (-1, -1);
+        while (queue.Count > 0)
+        {
+            var (r, c) = queue.Dequeue();
+            if (map.GetLocation(r, c).type == LocationType.EndRoom) { end = (r, c); break; }
+            foreach (var (door, dr, dc) in sides)
+                if ((map.GetLocation(r, c).doors & door) != 0 && !from.ContainsKey((r + dr, c + dc)) && (r + dr, c + dc) != (5, 5))
+                {
+                    from[(r + dr, c + dc)] = ((r, c), door);
+                    queue.Enqueue((r + dr, c + dc));
+                }
+        }
+        var path = new System.Collections.Generic.List<LocationDoors>();
+        for (var cell = end; cell != (5, 5); cell = from[cell].cell) path.Insert(0, from[cell].door);
+        foreach (var door in path)
+        {
+            map.NextRoom(door);
+            Engine.Wait(3f);
+            player.PlayerChar.Heal(1000);
+        }
+        Assert.Equal(new[] { "GameOperationScene", "EndRoom" }, Engine.LoadedSceneNames);
+        Assert.False(((AudioSource)Build.Get(Object.FindFirstObjectByType<Bootstraper>(), "battleMusic")).isPlaying);
+        Assert.Equal(8f, player.transform.position.z, 1);
+        Play.Hold("w", 3.2f);
+        Engine.Wait(2f);
+        Assert.Equal(new[] { "EndGameScene" }, Engine.LoadedSceneNames);
+    }
+}
