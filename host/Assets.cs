@@ -35,7 +35,7 @@ public class GameAssets
         ExtraStats.isCanBeMoreThanOne = true;
         BaseAttack = Asset<BaseAttackEffectSO>("BaseAttack", ("halfCube", new Vector3(1, 1, 1)), ("animations", new[] { "Attack1", "Attack2", "Attack3" }));
         Dash = Asset<DashEffectSO>("Dash");
-        React = Asset<ReactEffectSO>("React", ("force", 4f), ("localPositionOnDeath", new Vector3(0, -0.5f, 0)),
+        React = Asset<ReactEffectSO>("React", ("force", 2f), ("localPositionOnDeath", new Vector3(0, -0.5f, 0)),
             ("localRotationOnDeath", new Vector3(0, 0, 80)), ("deathDuration", 1f), ("intervalToDeath", 1f));
         Boom = Skill(Asset<BoomEffectSO>("Boom", ("clip", Clip("boom", 1.5f)), ("radius", 3f)), "Boom", "A blast around you");
         DashAttack = Skill(Asset<DashAttackEffectSO>("DashAttack"), "Dash Attack", "Dash forward, hurting what you pass");

@@ -92,7 +92,7 @@ public class GamePrefabs
         var tracer = Obj("Tracer").AddComponent<TrailRenderer>();
         var decal = Obj("Decal");
         Add<DestroyElementByTime>(decal, ("timeToDestroy", 3f));
-        var shooter = Add<Shooter>(go, ("timeBetweenShoot", 0.5f), ("distanceSqrToPlayer", 36f), ("angleOfRecoil", 1f), ("baseAmmo", 5),
+        var shooter = Add<Shooter>(go, ("timeBetweenShoot", 1f), ("distanceSqrToPlayer", 36f), ("angleOfRecoil", 1f), ("baseAmmo", 5),
             ("bulletDistance", 40f), ("animator", animator), ("tracerDuration", 0.2f), ("gun", Obj("Gun", go.transform, new Vector3(0.3f, 0.4f, 0.6f)).transform),
             ("tracerLine", tracer), ("decal", decal), ("shot", Audio(go, Clip("shot", 0.3f))));
         go.AddComponent<EnemyAI>();

@@ -84,6 +84,8 @@ public static class World
         foreach (var c in Object.FindObjectsByType<Character>(FindObjectsSortMode.None))
             if (c.gameObject != player?.gameObject)
                 sb.AppendLine(FormattableString.Invariant($"character {c.name}: {c.CurrentHealth}/{c.MaxHealth} at ({c.transform.position.x:F1}, {c.transform.position.y:F1}, {c.transform.position.z:F1})"));
+        foreach (var h in Object.FindObjectsByType<MonoBehaviour>(FindObjectsSortMode.None).Where(m => m is EvilZoneController || m is Destroyer))
+            sb.AppendLine(FormattableString.Invariant($"hazard {h.name} at ({h.transform.position.x:F1}, {h.transform.position.z:F1}): {(((Component)Build.Get(h, "destroyer")).gameObject.activeSelf ? "hurting" : "warning")}"));
         foreach (var t in Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None))
             if (t.text != "") sb.AppendLine($"text {t.name}: {t.text}");
         foreach (var s in Object.FindObjectsByType<Slider>(FindObjectsSortMode.None))

@@ -182,7 +182,7 @@ public class CombatTests
         Engine.Wait(0.1f);
         Assert.True(Quaternion.Angle(player.PlayerCamera.transform.localRotation, Quaternion.identity) > 2f);
         Engine.Wait(1f);
-        Assert.True(player.transform.position.z < -0.5f);
+        Assert.True(player.transform.position.z < -0.1f);
         var camera = player.PlayerCamera.transform;
         player.PlayerChar.GetDamage(1000, door);
         Engine.Wait(1.1f);

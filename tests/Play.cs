@@ -45,6 +45,51 @@ public static class Play
         Engine.Wait(4f);
     }
 
+    public static Character[] Enemies() =>
+        System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(Object.FindObjectsByType<EnemyDeath>(FindObjectsSortMode.None), e => e.GetComponent<Character>()));
+
+    /// <summary>Breaks the start room's forward door and holds E until the arena behind it has spawned its enemies.</summary>
+    public static Character[] EnterArena(Player player)
+    {
+        WalkToForwardDoor(player);
+        for (int i = 0; i < 3; i++) { Tap("lmb"); Engine.Wait(0.7f); }
+        Key("e", true);
+        for (int f = 0; f < 600 && Enemies().Length == 0; f++) Engine.Frame();
+        Key("e", false);
+        var spawned = Enemies();
+        Engine.Frame();
+        return spawned;
+    }
+
+    /// <summary>Goes room by room, through the game's own NextRoom, along the shortest path to the named room.</summary>
+    public static void TravelTo(Player player, string scene)
+    {
+        var map = Map;
+        var sides = new[] { (LocationDoors.Forward, 1, 0), (LocationDoors.Backward, -1, 0), (LocationDoors.Left, 0, -1), (LocationDoors.Right, 0, 1) };
+        var from = new System.Collections.Generic.Dictionary<(int, int), ((int, int) cell, LocationDoors door)>();
+        var queue = new System.Collections.Generic.Queue<(int r, int c)>(new[] { (5, 5) });
+        var end = (-1, -1);
+        while (queue.Count > 0 && end == (-1, -1))
+        {
+            var (r, c) = queue.Dequeue();
+            if (map.GetLocation(r, c).location == scene) end = (r, c);
+            foreach (var (door, dr, dc) in sides)
+                if ((map.GetLocation(r, c).doors & door) != 0 && !from.ContainsKey((r + dr, c + dc)) && (r + dr, c + dc) != (5, 5))
+                {
+                    from[(r + dr, c + dc)] = ((r, c), door);
+                    queue.Enqueue((r + dr, c + dc));
+                }
+        }
+        var path = new System.Collections.Generic.List<LocationDoors>();
+        for (var cell = end; cell != (5, 5); cell = from[cell].cell) path.Insert(0, from[cell].door);
+        foreach (var door in path)
+        {
+            map.NextRoom(door);
+            Engine.Wait(3f);
+            player.PlayerChar.Heal(1000);
+        }
+    }
+
     public static GameManager Map => ServiceLocator.Instance.GetService<GameManager>();
 
     /// <summary>Puts the player at a point facing a yaw, as the game's respawn does.</summary>

@@ -122,30 +122,7 @@ public class RoomTests
     public void J15_TheEndRoomStopsTheMusicAndItsExitEndsTheGame()
     {
         var player = Play.StartRun(3);
-        var map = Play.Map;
-        var sides = new[] { (LocationDoors.Forward, 1, 0), (LocationDoors.Backward, -1, 0), (LocationDoors.Left, 0, -1), (LocationDoors.Right, 0, 1) };
-        var from = new System.Collections.Generic.Dictionary<(int, int), ((int, int) cell, LocationDoors door)>();
-        var queue = new System.Collections.Generic.Queue<(int r, int c)>(new[] { (5, 5) });
-        var end = (-1, -1);
-        while (queue.Count > 0)
-        {
-            var (r, c) = queue.Dequeue();
-            if (map.GetLocation(r, c).type == LocationType.EndRoom) { end = (r, c); break; }
-            foreach (var (door, dr, dc) in sides)
-                if ((map.GetLocation(r, c).doors & door) != 0 && !from.ContainsKey((r + dr, c + dc)) && (r + dr, c + dc) != (5, 5))
-                {
-                    from[(r + dr, c + dc)] = ((r, c), door);
-                    queue.Enqueue((r + dr, c + dc));
-                }
-        }
-        var path = new System.Collections.Generic.List<LocationDoors>();
-        for (var cell = end; cell != (5, 5); cell = from[cell].cell) path.Insert(0, from[cell].door);
-        foreach (var door in path)
-        {
-            map.NextRoom(door);
-            Engine.Wait(3f);
-            player.PlayerChar.Heal(1000);
-        }
+        Play.TravelTo(player, "EndRoom");
         Assert.Equal(new[] { "GameOperationScene", "EndRoom" }, Engine.LoadedSceneNames);
         Assert.False(((AudioSource)Build.Get(Object.FindFirstObjectByType<Bootstraper>(), "battleMusic")).isPlaying);
         Assert.Equal(8f, player.transform.position.z, 1);
