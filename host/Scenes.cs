@@ -22,7 +22,7 @@ public static class GameScenes
             prefabs.ZoneGroups(r);
             Spawns(b, r, new Vector3(0, 1, 0));
         }));
-        Engine.RegisterScene("UpgradeRoom", () => Room<UpgradeLocationBootstraper>("UpgradeRoom", prefabs, (b, r) => { }));
+        Engine.RegisterScene("UpgradeRoom", () => Room<UpgradeLocationBootstraper>("UpgradeRoom", prefabs, UpgradeRoom));
         Engine.RegisterScene("EndRoom", () => Room<EndLocationBootstraper>("EndRoom", prefabs, (b, r) =>
         {
             var exit = Obj("Exit", r, new Vector3(0, 1.5f, -7));
@@ -125,6 +125,57 @@ public static class GameScenes
         var spawns = new Transform[points.Length];
         for (int i = 0; i < points.Length; i++) spawns[i] = Obj($"Spawn{i}", room, points[i]).transform;
         Set(boot, "enemySpawns", spawns);
+    }
+
+    private static Button Button(string name, Transform parent, Vector2 position, Vector2 size, UnityEngine.Events.UnityAction onClick)
+    {
+        var b = Image(name, parent, position, size, true, 1, true).gameObject.AddComponent<Button>();
+        b.onClick.AddListener(onClick);
+        return b;
+    }
+
+    private static UpgradeCard Card(string name, Transform parent, Vector2 position)
+    {
+        var card = Ui(name, parent, position, new Vector2(150, 160));
+        return Add<UpgradeCard>(card.gameObject, ("sprite", Image("Picture", card, new Vector2(0, 30), new Vector2(80, 80))),
+            ("effectName", Text("Name", card, new Vector2(0, -30))), ("description", Text("Description", card, new Vector2(0, -60))),
+            ("duration", 0.3f), ("offsetWhenClick", new Vector2(0, 40)));
+    }
+
+    /// <summary>The terminal in the middle of the room and its screen: three cards, Use, the key choice face and the cursor.</summary>
+    private static void UpgradeRoom(UpgradeLocationBootstraper boot, Transform root)
+    {
+        Obj("EventSystem", root).AddComponent<UnityEngine.EventSystems.EventSystem>();
+        var terminal = Obj("Terminal", root, new Vector3(0, 1, 0));
+        Box(terminal, new Vector3(1, 2, 1));
+        var screen = Canvas("TerminalScreen", root);
+        var system = screen.gameObject.AddComponent<UpgradeSystem>();
+        var cards = new UpgradeCard[3];
+        for (int i = 0; i < 3; i++)
+        {
+            int index = i;
+            cards[i] = Card($"Card{i}", screen, new Vector2(-170 + 170 * i, 130));
+            Button($"Pick{i}", cards[i].transform, Vector2.zero, new Vector2(150, 160), () => system.SelectedUpgrade(index)).GetComponent<Image>().raycastTarget = true;
+        }
+        Button("Use", screen, new Vector2(0, -20), new Vector2(160, 50), system.OnUseUpgrade);
+        var keyFace = Ui("KeyChoice", screen, Vector2.zero, new Vector2(512, 512), false);
+        var panels = new Image[3];
+        var marks = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            int index = i;
+            panels[i] = Button($"Key{"ZXC"[i]}", keyFace, new Vector2(-170 + 170 * i, -110), new Vector2(100, 80), () => system.SelectButton(index)).GetComponent<Image>();
+            marks[i] = Image($"Selected{"ZXC"[i]}", panels[i].transform, new Vector2(0, -50), new Vector2(100, 10)).gameObject;
+        }
+        var concrete = Card("Chosen", keyFace, new Vector2(200, 200));
+        Button("Confirm", keyFace, new Vector2(0, -210), new Vector2(160, 50), system.InjectActiveUpgradeOnButton);
+        var baseFace = Image("Idle", screen, Vector2.zero, new Vector2(512, 512)).gameObject;
+        With(system, ("cards", cards), ("concreteCard", concrete), ("buttonPanels", panels), ("isSelectPanels", marks), ("baseFace", baseFace),
+            ("selectButtonFace", keyFace.gameObject), ("cursor", Image("Cursor", screen, Vector2.zero, new Vector2(10, 10)).rectTransform));
+        var ring = Image("RingTerminal", screen, Vector2.zero, new Vector2(60, 60), false, 0);
+        var pc = Add<UpgradePCInteract>(terminal, ("timeToUse", 1.5f), ("uiInteractZone", ring), ("upSys", system), ("duration", 1f),
+            ("camTarget", Obj("TerminalView", root, new Vector3(0, 1.6f, -1.2f)).transform), ("monitor", Obj("Monitor", terminal.transform, new Vector3(0, 0.6f, 0)).transform));
+        Set(boot, "upgradePC", pc);
     }
 
     private static void StartRoom(StartLocationBootstraper boot, Transform root)

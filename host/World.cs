@@ -80,6 +80,8 @@ public static class World
             var p = player.transform.position;
             var room = map?.GetLocation(map.CurrentRow, map.CurrentColumn);
             sb.AppendLine(FormattableString.Invariant($"player: room {room?.location} ({map?.CurrentRow}, {map?.CurrentColumn}) at ({p.x:F1}, {p.y:F1}, {p.z:F1}) yaw {player.PlayerCtrl?.CamController.Cam.eulerAngles.y:F0}"));
+            var c = player.PlayerChar;
+            if (c != null) sb.AppendLine($"stats: health {c.CurrentHealth}/{c.MaxHealth}, damage {c.CurrentDamage}, speed x{c.SpeedMultiplier}, armour {c.CurrentArmor}");
         }
         foreach (var c in Object.FindObjectsByType<Character>(FindObjectsSortMode.None))
             if (c.gameObject != player?.gameObject)
@@ -87,7 +89,20 @@ public static class World
         foreach (var h in Object.FindObjectsByType<MonoBehaviour>(FindObjectsSortMode.None).Where(m => m is EvilZoneController || m is Destroyer))
             sb.AppendLine(FormattableString.Invariant($"hazard {h.name} at ({h.transform.position.x:F1}, {h.transform.position.z:F1}): {(((Component)Build.Get(h, "destroyer")).gameObject.activeSelf ? "hurting" : "warning")}"));
         foreach (var t in Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None))
-            if (t.text != "") sb.AppendLine($"text {t.name}: {t.text}");
+            if (t.text != "") sb.AppendLine($"text {t.transform.parent?.name}/{t.name}: {t.text}");
+        foreach (var skill in Object.FindObjectsByType<SkillButtonOnHUD>(FindObjectsSortMode.None))
+        {
+            var sprite = (Image)Build.Get(skill, "skillSprite");
+            if (sprite.gameObject.activeSelf) sb.AppendLine($"skill {skill.name.Replace("Skill", "")}: {sprite.sprite?.name}");
+        }
+        foreach (var b in Object.FindObjectsByType<Button>(FindObjectsSortMode.None))
+            sb.AppendLine(FormattableString.Invariant($"button {b.name} at ({b.transform.position.x:F0}, {b.transform.position.y:F0}){(b.interactable ? "" : " (not now)")}"));
+        foreach (var u in Object.FindObjectsByType<UpgradeSystem>(FindObjectsSortMode.None))
+        {
+            var cursor = (RectTransform)Build.Get(u, "cursor");
+            if (((GameObject)Build.Get(u, "baseFace")).activeSelf == false)
+                sb.AppendLine(FormattableString.Invariant($"cursor at ({cursor.position.x:F0}, {cursor.position.y:F0})"));
+        }
         foreach (var s in Object.FindObjectsByType<Slider>(FindObjectsSortMode.None))
             sb.AppendLine(FormattableString.Invariant($"slider {s.name}: {s.value:0.#}/{s.maxValue:0.#}"));
         foreach (var i in Object.FindObjectsByType<Image>(FindObjectsSortMode.None))
