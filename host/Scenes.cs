@@ -29,8 +29,12 @@ public static class GameScenes
             Box(exit, new Vector3(4, 3, 1), true);
             Add<EndGameOnContact>(exit, ("locationBootstraper", b));
         }));
-        Engine.RegisterScene("LoseGameScene", () => Obj("LoseGame"));
-        Engine.RegisterScene("EndGameScene", () => Obj("EndGame"));
+        Engine.RegisterScene("MainMenuScene", MainMenu);
+        Engine.RegisterScene("StoryScene", () => Story("GameOperationScene", true,
+            ("Guide", "The dungeon shifts its rooms every night."), ("Guide", "Break the doors, clear the arenas, find the way out."),
+            ("You", "Then I go in.")));
+        Engine.RegisterScene("LoseGameScene", () => Story("MainMenuScene", false, ("Guide", "The dungeon keeps you this time.")));
+        Engine.RegisterScene("EndGameScene", () => Story("MainMenuScene", false, ("Guide", "You found the way out."), ("You", "Until the next night.")));
     }
 
     private static void GameOperation(GameAssets assets, GamePrefabs prefabs)
@@ -176,6 +180,48 @@ public static class GameScenes
         var pc = Add<UpgradePCInteract>(terminal, ("timeToUse", 1.5f), ("uiInteractZone", ring), ("upSys", system), ("duration", 1f),
             ("camTarget", Obj("TerminalView", root, new Vector3(0, 1.6f, -1.2f)).transform), ("monitor", Obj("Monitor", terminal.transform, new Vector3(0, 0.6f, 0)).transform));
         Set(boot, "upgradePC", pc);
+    }
+
+    /// <summary>The menu: Play, About (with Back), Controls (a sliding panel with Close) and Exit, animated by ButtonAnimator.</summary>
+    private static void MainMenu()
+    {
+        var canvas = Canvas("Menu");
+        var main = Ui("Main", canvas, Vector2.zero, new Vector2(400, 600));
+        var about = Ui("About", canvas, Vector2.zero, new Vector2(600, 400), false);
+        var menu = Add<MainMenuController>(canvas.gameObject, ("mainMenu", main.gameObject), ("aboutUs", about.gameObject));
+        var panel = Ui("ControlsPanel", canvas, Vector2.zero, new Vector2(600, 400));
+        var shower = Add<PanelShower>(canvas.gameObject, ("panel", panel));
+        var loader = canvas.gameObject.AddComponent<LoadSceneButton>();
+        Button("Play", main, new Vector2(0, 150), new Vector2(300, 80), () => loader.LoadScene("StoryScene"));
+        Button("AboutButton", main, new Vector2(0, 50), new Vector2(300, 80), menu.OpenAboutUs);
+        Button("Controls", main, new Vector2(0, -50), new Vector2(300, 80), shower.ShowPanel);
+        var exit = canvas.gameObject.AddComponent<ExitButton>();
+        Button("Exit", main, new Vector2(0, -150), new Vector2(300, 80), exit.ExitOnClick);
+        Text("AboutText", about, new Vector2(0, 80), "A dungeon of shifting rooms.");
+        Button("Back", about, new Vector2(0, -120), new Vector2(300, 80), menu.CloseAdoutUs);
+        Text("MoveKeys", panel, new Vector2(0, 140), "W A S D move, Shift runs, Ctrl crouches, Space jumps");
+        Text("FightKeys", panel, new Vector2(0, 70), "Left mouse attacks, Z X C use skills");
+        Text("UseKeys", panel, new Vector2(0, 0), "Hold E at a door or a terminal");
+        Button("Close", panel, new Vector2(0, -140), new Vector2(200, 60), shower.HidePanel);
+        canvas.gameObject.AddComponent<ButtonAnimator>();
+    }
+
+    /// <summary>A story: a picture flipped away by the first skip, the lines, another picture flipped in by the last skip, then the next scene.</summary>
+    private static void Story(string next, bool withoutFadeOut, params (string name, string text)[] lines)
+    {
+        var canvas = Canvas("Story");
+        var printerObj = canvas.gameObject;
+        var printer = Add<DialogePrinter>(printerObj, ("oText", Text("Line", canvas, new Vector2(0, -300))),
+            ("nameText", Text("Speaker", canvas, new Vector2(0, -240))), ("secBetweenChar", 0.03f));
+        var dialoges = new StoryController.StoryDialoge[lines.Length];
+        for (int i = 0; i < lines.Length; i++) dialoges[i] = new StoryController.StoryDialoge { name = lines[i].name, textToPring = lines[i].text };
+        var opening = Image("Opening", canvas, Vector2.zero, new Vector2(800, 400)).gameObject;
+        var closing = Image("Closing", canvas, Vector2.zero, new Vector2(800, 400), false).gameObject;
+        var story = Add<StoryController>(Obj("StoryController"), ("flipActive", new[] { opening }), ("flipSecond", new[] { closing }),
+            ("dialogePrinter", printerObj), ("storyDialoges", dialoges), ("firstSwith", true), ("secondSwith", true), ("loadNextScene", true),
+            ("loadNextSceneWithoutFadeOut", withoutFadeOut), ("nextScene", next));
+        var skip = Button("Skip", canvas, new Vector2(800, -450), new Vector2(200, 60), printer.Break);
+        skip.onClick.AddListener(story.OnSkip);
     }
 
     private static void StartRoom(StartLocationBootstraper boot, Transform root)

@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 
 public static class World
 {
-    public const string FirstScene = "GameOperationScene";
+    public const string FirstScene = "MainMenuScene";
     public static GameAssets Assets { get; private set; }
     public static bool Quit { get; private set; }
 
@@ -50,6 +50,16 @@ public static class World
             case "press": case "release":
                 if (parts.Length < 2 || !Keys.TryGetValue(parts[1], out var path)) return $"unknown key: {line}";
                 InputSystem.SetButton(path, parts[0] == "press");
+                return "";
+            case "click":
+                var target = Object.FindObjectsByType<Transform>(FindObjectsSortMode.None).FirstOrDefault(t => t.name == line.Substring(6).Trim());
+                if (target == null) return $"nothing named {line.Substring(6).Trim()} on screen";
+                var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = target.position };
+                UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
+                UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+                UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+                UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+                UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.pointerExitHandler);
                 return "";
             case "look":
                 InputSystem.SetMouseDelta(new Vector2(F(1), F(2)));
@@ -89,13 +99,13 @@ public static class World
         foreach (var h in Object.FindObjectsByType<MonoBehaviour>(FindObjectsSortMode.None).Where(m => m is EvilZoneController || m is Destroyer))
             sb.AppendLine(FormattableString.Invariant($"hazard {h.name} at ({h.transform.position.x:F1}, {h.transform.position.z:F1}): {(((Component)Build.Get(h, "destroyer")).gameObject.activeSelf ? "hurting" : "warning")}"));
         foreach (var t in Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None))
-            if (t.text != "") sb.AppendLine($"text {t.transform.parent?.name}/{t.name}: {t.text}");
+            if (t.text != "" && t.transform.lossyScale.x > 0.01f) sb.AppendLine($"text {t.transform.parent?.name}/{t.name}: {t.text}");
         foreach (var skill in Object.FindObjectsByType<SkillButtonOnHUD>(FindObjectsSortMode.None))
         {
             var sprite = (Image)Build.Get(skill, "skillSprite");
             if (sprite.gameObject.activeSelf) sb.AppendLine($"skill {skill.name.Replace("Skill", "")}: {sprite.sprite?.name}");
         }
-        foreach (var b in Object.FindObjectsByType<Button>(FindObjectsSortMode.None))
+        foreach (var b in Object.FindObjectsByType<Button>(FindObjectsSortMode.None).Where(b => b.transform.lossyScale.x > 0.01f))
             sb.AppendLine(FormattableString.Invariant($"button {b.name} at ({b.transform.position.x:F0}, {b.transform.position.y:F0}){(b.interactable ? "" : " (not now)")}"));
         foreach (var u in Object.FindObjectsByType<UpgradeSystem>(FindObjectsSortMode.None))
         {

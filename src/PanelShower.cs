@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 /// <summary>
-/// Slides a panel up from below the canvas and pops its direct children in one by one; call
-/// Initialize once before ShowPanel or HidePanel.
+/// Slides a panel up from below the canvas and pops its direct children in one by one; Initialize
+/// runs once on Awake, before ShowPanel or HidePanel.
 /// </summary>
 public class PanelShower : MonoBehaviour
 {
@@ -30,6 +30,8 @@ public class PanelShower : MonoBehaviour
     private bool isShown = false;
     private bool isAnimating = false;
     
+    private void Awake() => Initialize();
+
     public void Initialize()
     {
         // The position the panel has in the layout becomes the visible position, so this must run

@@ -7,7 +7,7 @@ public static class Play
     /// <summary>A run with the intro over and control handed to the player, in the start room.</summary>
     public static Player StartRun(int seed = 1)
     {
-        World.Start(seed);
+        World.Start(seed, "GameOperationScene");
         Engine.Wait(6f);
         return Object.FindFirstObjectByType<Player>();
     }

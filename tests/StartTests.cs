@@ -13,7 +13,7 @@ public class StartTests
     [Fact]
     public void J1_RunStartsWithMapOverlayFadeIntroThenControl()
     {
-        World.Start(1);
+        World.Start(1, "GameOperationScene");
         Assert.Equal(new[] { "GameOperationScene" }, Engine.LoadedSceneNames);
         Assert.Equal(1f, FadeCoefficient());
         Vector2? moved = null;
