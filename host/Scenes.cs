@@ -159,7 +159,7 @@ public static class GameScenes
         {
             int index = i;
             cards[i] = Card($"Card{i}", screen, new Vector2(-170 + 170 * i, 130));
-            Button($"Pick{i}", cards[i].transform, Vector2.zero, new Vector2(150, 160), () => system.SelectedUpgrade(index)).GetComponent<Image>().raycastTarget = true;
+            Button($"Pick{i}", cards[i].transform, Vector2.zero, new Vector2(150, 160), () => system.SelectedUpgrade(index));
         }
         Button("Use", screen, new Vector2(0, -20), new Vector2(160, 50), system.OnUseUpgrade);
         var keyFace = Ui("KeyChoice", screen, Vector2.zero, new Vector2(512, 512), false);

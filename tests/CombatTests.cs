@@ -185,6 +185,7 @@ public class CombatTests
         Assert.True(player.transform.position.z < -0.1f);
         var camera = player.PlayerCamera.transform;
         player.PlayerChar.GetDamage(1000, door);
+        Assert.Contains("text HUD/Health: 0/100", World.Show());
         Engine.Wait(1.1f);
         Assert.Equal(new Vector3(0, -0.5f, 0), camera.localPosition);
         var at = player.transform.position;

@@ -43,9 +43,9 @@ public class ControlTests
         for (int i = 0; i < presses; i++)
         {
             Play.Hold("space", 0.1f);
-            for (int f = 0; f < 15; f++) { Engine.Frame(); top = Mathf.Max(top, player.transform.position.y); }
+            for (int f = 0; f < 15; f++) { Engine.Frame(); top = System.MathF.Max(top, player.transform.position.y); }
         }
-        for (int f = 0; f < 120; f++) { Engine.Frame(); top = Mathf.Max(top, player.transform.position.y); }
+        for (int f = 0; f < 120; f++) { Engine.Frame(); top = System.MathF.Max(top, player.transform.position.y); }
         return top;
     }
 

@@ -14,31 +14,35 @@ public class RoomTests
     public void J11_HoldingEAtAnOpenDoorTakesThePlayerToTheNeighbouringRoom()
     {
         var player = Play.StartRun();
-        var door = Play.WalkToForwardDoor(player);
+        World.Command("look 1800 0");
+        Play.Hold("w", 1.7f);
+        Engine.Wait(1f);
         for (int i = 0; i < 3; i++) { Play.Tap("lmb"); Engine.Wait(0.7f); }
-        var forward = Doors().Single(d => d.Door == LocationDoors.Forward);
-        Assert.True(Ring(forward).gameObject.activeSelf);
+        var backward = Doors().Single(d => d.Door == LocationDoors.Backward);
+        Assert.True(Ring(backward).gameObject.activeSelf);
         Play.Key("e", true);
         Engine.Wait(0.75f);
-        Assert.InRange(Ring(forward).fillAmount, 0.4f, 0.6f);
+        Assert.InRange(Ring(backward).fillAmount, 0.4f, 0.6f);
         Engine.Wait(0.8f);
         var cam = Camera.main.transform;
         Engine.Wait(0.5f);
-        Assert.True(cam.position.z > 9f);
+        Assert.True(cam.position.z < -9f);
         Engine.Wait(0.6f);
         Play.Key("e", false);
-        Assert.Equal(new[] { "GameOperationScene", "ArenaRoom" }, Engine.LoadedSceneNames);
-        Assert.Equal((6, 5), (Play.Map.CurrentRow, Play.Map.CurrentColumn));
-        Assert.Contains("@", World.Show().Split('\n')[^7]);
+        Assert.Equal(new[] { "GameOperationScene", "UpgradeRoom" }, Engine.LoadedSceneNames);
+        Assert.Equal((4, 5), (Play.Map.CurrentRow, Play.Map.CurrentColumn));
+        var map = World.Show().Split('\n').SkipWhile(l => !l.StartsWith("map")).Skip(1).ToArray();
+        Assert.Equal('@', map[9 - 4].Trim()[5]);
         Engine.Wait(3f);
-        Assert.Equal(-8f, player.transform.position.z, 1);
+        Assert.Equal(8f, player.transform.position.z, 1);
         Assert.Contains("screen: clear", World.Show());
-        KillEnemies();
         var start = player.transform.position;
         Play.WalkSecond(player, "w");
-        Assert.True(player.transform.position.z > start.z + 3f);
-        var location = Play.Map.GetLocation(6, 5);
-        foreach (var closed in Doors().Where(d => (location.doors & d.Door) == 0))
+        Assert.True(player.transform.position.z < start.z - 3f);
+        var location = Play.Map.GetLocation(4, 5);
+        var closedSides = Doors().Where(d => (location.doors & d.Door) == 0).ToArray();
+        Assert.NotEmpty(closedSides);
+        foreach (var closed in closedSides)
         {
             Assert.Contains(((Transform)Build.Get(closed, "doorParent")).Cast<Transform>(), t => t.name == "ClosedDoor(Clone)");
             closed.OnPointerEnter();

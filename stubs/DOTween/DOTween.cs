@@ -22,8 +22,6 @@ namespace DG.Tweening
         private TaskCompletionSource<bool> _done = new TaskCompletionSource<bool>();
 
         public bool IsActive() => !killed && !completed;
-        public bool IsPlaying() => IsActive() && !paused;
-        public float Duration() => duration;
 
         public void Kill(bool complete = false)
         {

@@ -41,9 +41,6 @@ namespace UnityEngine.InputSystem
             Changed();
         }
 
-        /// <summary>Stand-in API: the pointer's screen position.</summary>
-        public static void SetMousePosition(Vector2 position) => MousePosition = position;
-
         private static void Changed()
         {
             foreach (var map in Maps.ToList())
@@ -70,8 +67,6 @@ namespace UnityEngine.InputSystem
             actions.Add(a);
             return a;
         }
-
-        public InputAction FindAction(string name) => actions.FirstOrDefault(a => a.name == name);
 
         public void Enable() => enabled = true;
 

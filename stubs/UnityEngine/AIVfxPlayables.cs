@@ -58,14 +58,12 @@ namespace UnityEngine.Playables
         public double duration = 1;
         public double time { get; set; }
         public PlayState state { get; private set; }
-        public event Action<PlayableDirector> played;
         public event Action<PlayableDirector> stopped;
 
         public void Play()
         {
             time = 0;
             state = PlayState.Playing;
-            played?.Invoke(this);
         }
 
         public void Stop()

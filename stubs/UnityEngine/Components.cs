@@ -73,7 +73,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value) => _floats[id] = value;
-        public float GetFloat(string name) => _floats.TryGetValue(StringToHash(name), out var v) ? v : 0;
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => _bools[id] = value;
         public bool GetBool(string name) => _bools.TryGetValue(StringToHash(name), out var v) && v;
@@ -83,7 +82,6 @@ namespace UnityEngine
             _triggerCounts[id] = TriggerCount(id) + 1;
             foreach (var e in _clipEvents.Where(e => e.trigger == id)) _pending.Add((Time.time + e.delay, e.message));
         }
-        public void ResetTrigger(string name) { }
 
         /// <summary>Stand-in API: how often a trigger was set, for the host's display and tests.</summary>
         public int TriggerCount(string name) => TriggerCount(StringToHash(name));
@@ -114,13 +112,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1;
         private bool _playing;
         private float _start;
         public bool isPlaying => _playing && clip != null && (loop || Time.time - _start < clip.length);
         public void Play() { _playing = true; _start = Time.time; }
         public void Stop() => _playing = false;
-        public void PlayOneShot(AudioClip c) { }
     }
 
     public class Shader : Object
@@ -136,7 +132,6 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; _floats = new Dictionary<string, float>(source._floats); }
         public void SetFloat(string name, float value) => _floats[name] = value;
         public float GetFloat(string name) => _floats.TryGetValue(name, out var v) ? v : 0;
-        public bool HasProperty(string name) => _floats.ContainsKey(name);
     }
 
     public struct Keyframe
@@ -173,7 +168,6 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         public bool emitting = true;
-        public float time = 5;
     }
 
     public class Texture2D : Object
@@ -184,9 +178,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = "Sprite" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = "Sprite" };
     }
 
     /// <summary>Only named by a <c>using static</c> in the game code.</summary>

@@ -24,14 +24,11 @@ namespace UnityEngine.Events
             return copy;
         }
 
-        public int GetListenerCount() => listeners.Count;
-        public void RemoveAllListeners() => listeners.Clear();
     }
 
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke()
         {
             foreach (UnityAction l in listeners.ToList()) l();
@@ -41,7 +38,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> l in listeners.ToList()) l(arg0);

@@ -51,7 +51,6 @@ namespace UnityEngine
             Engine.Instantiate(original, parent, position, rotation, true);
 
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectsByType<T>(FindObjectsInactive.Exclude, FindObjectsSortMode.None).FirstOrDefault();
-        public static T FindObjectOfType<T>() where T : Object => FindFirstObjectByType<T>();
 
         /// <summary>Components of live GameObjects in loaded scenes, in creation order.</summary>
         public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode sort) where T : Object
@@ -245,6 +244,5 @@ namespace UnityEngine
             if (routine != null) routine.stopped = true;
         }
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
-        public static void print(object message) => Debug.Log(message);
     }
 }

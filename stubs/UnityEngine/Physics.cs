@@ -20,16 +20,9 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        private static readonly List<string> Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public int value;
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        public static int NameToLayer(string name)
-        {
-            if (!Names.Contains(name)) Names.Add(name);
-            return Names.IndexOf(name);
-        }
-        public static int GetMask(params string[] names) => names.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
     }
 
     /// <summary>A collider's world shape: a capsule (segment a-b, radius r; a sphere when a == b) or an oriented box.</summary>
@@ -295,10 +288,6 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
             Cast(ray, maxDistance, layerMask, queryTriggerInteraction, null, out hitInfo);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Cast(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction, null, out hitInfo);
 
         private static Collider[] Overlap(Shape s, int mask, QueryTriggerInteraction q) =>
             Colliders(mask, q).Where(c => Shape.Overlap(s, c.WorldShape())).ToArray();

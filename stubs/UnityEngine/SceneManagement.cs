@@ -13,13 +13,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
         public string name => data?.name;
         public bool isLoaded => data != null && data.loaded;
-        public bool IsValid() => data != null;
-        public GameObject[] GetRootGameObjects()
-        {
-            var d = data;
-            return Object.FindObjectsByType<Transform>(FindObjectsInactive.Include, FindObjectsSortMode.None)
-                .Where(t => t.parent == null && t.gameObject._scene == d).Select(t => t.gameObject).ToArray();
-        }
     }
 
     public static class SceneManager
@@ -27,8 +20,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) =>
             Engine.LoadScene(sceneName, mode == LoadSceneMode.Additive);
         public static AsyncOperation UnloadSceneAsync(string sceneName) => Engine.UnloadScene(sceneName);
-        public static Scene GetActiveScene() => new Scene(Engine.ActiveScene);
-        public static Scene GetSceneByName(string name) => new Scene(Engine.FindScene(name));
 
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {

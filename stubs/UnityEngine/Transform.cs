@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public Transform root => _parent == null ? this : _parent.root;
-        public int childCount => _children.Count;
-        public Transform GetChild(int i) => _children[i];
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
@@ -40,7 +38,6 @@ namespace UnityEngine
         }
         public Vector3 TransformPoint(Vector3 p) => _parent == null ? LocalToParent(p) : _parent.TransformPoint(LocalToParent(p));
         public Vector3 InverseTransformPoint(Vector3 p) => ParentToLocal(_parent == null ? p : _parent.InverseTransformPoint(p));
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public Vector3 position
         {
@@ -57,7 +54,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
     }
 
     public class RectTransform : Transform

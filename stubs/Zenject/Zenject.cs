@@ -25,8 +25,6 @@ namespace Zenject
         public Binder<TContract> FromInstance(TContract instance) { binding.instance = instance; binding.hasInstance = true; return this; }
         public Binder<TContract> FromComponentsInHierarchy() { binding.fromHierarchy = true; return this; }
         public Binder<TContract> AsSingle() { binding.single = true; return this; }
-        public Binder<TContract> AsTransient() { binding.single = false; return this; }
-        public Binder<TContract> NonLazy() => this;
     }
 
     public class DiContainer
@@ -52,7 +50,6 @@ namespace Zenject
         }
 
         public T Resolve<T>() => (T)Resolve(typeof(T), null);
-        public T ResolveId<T>(object id) => (T)Resolve(typeof(T), id);
 
         public object Resolve(Type type, object id, bool optional = false)
         {
