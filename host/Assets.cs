@@ -38,7 +38,7 @@ public class GameAssets
         React = Asset<ReactEffectSO>("React", ("force", 2f), ("localPositionOnDeath", new Vector3(0, -0.5f, 0)),
             ("localRotationOnDeath", new Vector3(0, 0, 80)), ("deathDuration", 1f), ("intervalToDeath", 1f));
         Boom = Skill(Asset<BoomEffectSO>("Boom", ("clip", Clip("boom", 1.5f)), ("radius", 3f)), "Boom", "A blast around you");
-        DashAttack = Skill(Asset<DashAttackEffectSO>("DashAttack"), "Dash Attack", "Dash forward, hurting what you pass");
+        DashAttack = Skill(Asset<DashAttackEffectSO>("DashAttack", ("dashDistance", 4f)), "Dash Attack", "Dash forward, hurting what you pass");
         Heal = Skill(Asset<HealEffectSO>("Heal", ("clip", Clip("heal", 1f))), "Heal", "Restore 20 health");
         Spit = Skill(Asset<SpitEffectSO>("Spit", ("clip", Clip("spit", 1f)), ("spitDuration", 0.05f)), "Spit", "Spit that bursts where it lands");
         Poison = Asset<PoisonEffectSO>("Poison");

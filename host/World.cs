@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -52,14 +53,15 @@ public static class World
                 InputSystem.SetButton(path, parts[0] == "press");
                 return "";
             case "click":
-                var target = Object.FindObjectsByType<Transform>(FindObjectsSortMode.None).FirstOrDefault(t => t.name == line.Substring(6).Trim());
-                if (target == null) return $"nothing named {line.Substring(6).Trim()} on screen";
-                var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = target.position };
-                UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler);
-                UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
-                UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
-                UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
-                UnityEngine.EventSystems.ExecuteEvents.Execute(target.gameObject, data, UnityEngine.EventSystems.ExecuteEvents.pointerExitHandler);
+                var name = line.Substring(6).Trim();
+                var target = Object.FindObjectsByType<Transform>(FindObjectsSortMode.None).FirstOrDefault(t => t.name == name)?.gameObject;
+                if (target == null) return $"nothing named {name} on screen";
+                var data = new PointerEventData(EventSystem.current) { position = target.transform.position };
+                ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
+                ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
+                ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
+                ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+                ExecuteEvents.Execute(target, data, ExecuteEvents.pointerExitHandler);
                 return "";
             case "look":
                 InputSystem.SetMouseDelta(new Vector2(F(1), F(2)));
@@ -127,6 +129,7 @@ public static class World
         if (overlay != null && overlay.gameObject.activeInHierarchy && map != null)
         {
             sb.AppendLine("map (@ you, # visited, + room, . none):");
+            // LocationLoader makes the cells from the top row down, so child order is the printed order.
             var cells = overlay.GetComponentsInChildren<LocationLoaderCell>();
             for (int r = 0; r < map.Rows; r++)
             {

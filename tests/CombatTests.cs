@@ -83,7 +83,7 @@ public class CombatTests
         Play.Place(player, new Vector3(-4, 1, 9), 90);
         Play.Tap("z");
         Engine.Wait(1f);
-        Assert.True(player.transform.position.x > 0);
+        Assert.InRange(player.transform.position.x, -1f, 1f);
         Assert.Equal(30 - 13, door.CurrentHealth);
     }
 
