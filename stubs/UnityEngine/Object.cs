@@ -104,7 +104,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
         {
@@ -117,11 +116,9 @@ namespace UnityEngine
                 if (!typeof(Transform).IsAssignableFrom(type)) AddComponent(type);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public SceneManagement.Scene scene => new SceneManagement.Scene(_scene);
-        public bool CompareTag(string t) => tag == t;
 
         internal void Attach(Component c)
         {
@@ -196,7 +193,6 @@ namespace UnityEngine
         public GameObject gameObject => _go;
         public Transform transform => _go.transform;
         public override string name { get => _go?.name; set { if (_go != null) _go.name = value; } }
-        public string tag { get => _go.tag; set => _go.tag = value; }
         public bool CompareTag(string t) => _go.tag == t;
         public T GetComponent<T>() => _go.GetComponent<T>();
         public Component GetComponent(Type type) => _go.GetComponent(type);
