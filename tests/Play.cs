@@ -36,11 +36,17 @@ public static class Play
             d => d.transform.position.z > 9).GetComponent<Character>();
     }
 
+    /// <summary>Walks up to the start room's forward door and breaks it with three melee hits.</summary>
+    public static void BreakForwardDoor(Player player)
+    {
+        WalkToForwardDoor(player);
+        for (int i = 0; i < 3; i++) { Tap("lmb"); Engine.Wait(0.7f); }
+    }
+
     /// <summary>Breaks the start room's forward door with three hits and walks through it to the next room.</summary>
     public static void BreakForwardDoorAndGoThrough(Player player)
     {
-        var door = WalkToForwardDoor(player);
-        for (int i = 0; i < 3; i++) { Tap("lmb"); Engine.Wait(0.7f); }
+        BreakForwardDoor(player);
         Hold("e", 2f);
         Engine.Wait(4f);
     }
@@ -51,8 +57,7 @@ public static class Play
     /// <summary>Breaks the start room's forward door and holds E until the arena behind it has spawned its enemies.</summary>
     public static Character[] EnterArena(Player player)
     {
-        WalkToForwardDoor(player);
-        for (int i = 0; i < 3; i++) { Tap("lmb"); Engine.Wait(0.7f); }
+        BreakForwardDoor(player);
         Key("e", true);
         for (int f = 0; f < 600 && Enemies().Length == 0; f++) Engine.Frame();
         Key("e", false);

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace DG.Tweening
 {
@@ -162,50 +163,36 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOFloat(this Material mat, float endValue, string property, float duration)
+        /// <summary>A tween from the value read when it starts to the end value, stopped from writing once the target is destroyed.</summary>
+        private static Tweener To<T>(Object target, Func<T> get, Action<T> set, Func<T, T, float, T> lerp, T endValue, float duration)
         {
-            float from = 0;
-            return DOTween.To(duration, () => from = mat.GetFloat(property), t => mat.SetFloat(property, from + (endValue - from) * t));
+            T from = default;
+            return DOTween.To(duration, () => from = get(), t => { if (target) set(lerp(from, endValue, t)); });
         }
 
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
-        {
-            var from = Vector3.zero;
-            return DOTween.To(duration, () => from = target.localScale, t => { if (target) target.localScale = Vector3.LerpUnclamped(from, endValue, t); });
-        }
+        public static Tweener DOFloat(this Material mat, float endValue, string property, float duration) =>
+            To(mat, () => mat.GetFloat(property), v => mat.SetFloat(property, v), (a, b, t) => a + (b - a) * t, endValue, duration);
+
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
+            To(target, () => target.localScale, v => target.localScale = v, Vector3.LerpUnclamped, endValue, duration);
         public static Tweener DOScale(this Transform target, float endValue, float duration) => target.DOScale(Vector3.one * endValue, duration);
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
-        {
-            var from = Vector3.zero;
-            return DOTween.To(duration, () => from = target.position, t => { if (target) target.position = Vector3.LerpUnclamped(from, endValue, t); });
-        }
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
+            To(target, () => target.position, v => target.position = v, Vector3.LerpUnclamped, endValue, duration);
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
-        {
-            var from = Vector3.zero;
-            return DOTween.To(duration, () => from = target.localPosition, t => { if (target) target.localPosition = Vector3.LerpUnclamped(from, endValue, t); });
-        }
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
+            To(target, () => target.localPosition, v => target.localPosition = v, Vector3.LerpUnclamped, endValue, duration);
 
-        public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
-        {
-            var from = Quaternion.identity;
-            return DOTween.To(duration, () => from = target.rotation, t => { if (target) target.rotation = Quaternion.SlerpUnclamped(from, endValue, t); });
-        }
+        public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration) =>
+            To(target, () => target.rotation, v => target.rotation = v, Quaternion.SlerpUnclamped, endValue, duration);
 
-        public static Tweener DOLocalRotateQuaternion(this Transform target, Quaternion endValue, float duration)
-        {
-            var from = Quaternion.identity;
-            return DOTween.To(duration, () => from = target.localRotation, t => { if (target) target.localRotation = Quaternion.SlerpUnclamped(from, endValue, t); });
-        }
+        public static Tweener DOLocalRotateQuaternion(this Transform target, Quaternion endValue, float duration) =>
+            To(target, () => target.localRotation, v => target.localRotation = v, Quaternion.SlerpUnclamped, endValue, duration);
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration) =>
             target.DOLocalRotateQuaternion(Quaternion.Euler(endValue), duration);
 
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
-        {
-            var from = Vector2.zero;
-            return DOTween.To(duration, () => from = target.anchoredPosition, t => { if (target) target.anchoredPosition = Vector2.LerpUnclamped(from, endValue, t); });
-        }
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration) =>
+            To(target, () => target.anchoredPosition, v => target.anchoredPosition = v, Vector2.LerpUnclamped, endValue, duration);
     }
 }
