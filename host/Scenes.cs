@@ -98,7 +98,8 @@ public static class GameScenes
         (LocationDoors.Left, "DoorLFT", 270), (LocationDoors.Right, "DoorRGT", 90),
     };
 
-    /// <summary>A room: a 20 by 20 floor, a door on each side, a fall zone below, and its bootstraper.</summary>
+    /// <summary>A room: a 20 by 20 floor with a low wall round it that a jump clears, a door on each side, a fall zone
+    /// below, and its bootstraper.</summary>
     private static void Room<T>(string name, GamePrefabs prefabs, Action<T, Transform> parts) where T : LocationBootstraper
     {
         var root = Obj(name).transform;
@@ -109,6 +110,7 @@ public static class GameScenes
         {
             var rot = Quaternion.Euler(0, yaw, 0);
             var dir = rot * Vector3.forward;
+            Box(Obj($"Wall{side}", root, dir * 9.75f + Vector3.up * 0.4f, yaw), new Vector3(20, 0.8f, 0.5f));
             var door = Obj($"Door{side}", root, dir * 10.3f + Vector3.up * 1.5f, yaw);
             Box(door, new Vector3(3, 3, 0.5f));
             Set(boot, field, Add<DoorFromRoom>(door, ("door", side), ("timeToOpen", 1.5f),

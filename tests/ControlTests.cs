@@ -11,6 +11,7 @@ public class ControlTests
         float walked = Play.WalkSecond(player, "w");
         Assert.InRange(walked, 4f, 6f);
         Assert.True(player.transform.position.z - start.z > 4f);
+        World.Command("look 1800 0");
         Assert.True(Play.WalkSecond(player, "shift", "w") > walked + 1f);
         Assert.Empty(Engine.Errors);
     }

@@ -78,6 +78,35 @@ public class EnemyTests
         Assert.Equal(1, Count<VisualEffect>("DeathEffect(Clone)"));
     }
 
+    private static bool OverFloor(Component c) => Mathf.Abs(c.transform.position.x) < 9.5f && Mathf.Abs(c.transform.position.z) < 9.5f;
+
+    [Fact]
+    public void ShootersAndTheBossStayOnTheirFloorWhenTheyBackAwayOrArePushed()
+    {
+        var player = Play.StartRun();
+        var shooters = Play.EnterArena(player);
+        var corner = shooters.Single(s => s.transform.position.x > 0 && s.transform.position.z > 0);
+        for (int i = 0; i < 8; i++)
+        {
+            Play.Place(player, corner.transform.position - new Vector3(1.5f, 0, 1.5f), 45);
+            corner.GetDamage(1, player.PlayerChar);
+            Engine.Wait(0.5f);
+        }
+        Assert.True(corner.transform.position.x > 8f || corner.transform.position.z > 8f);
+        Assert.All(shooters, s => Assert.True(OverFloor(s)));
+        player = Play.StartRun();
+        Play.TravelTo(player, "BossRoom");
+        var boss = Play.Enemies().Single();
+        for (int i = 0; i < 20; i++)
+        {
+            Play.Place(player, boss.transform.position - new Vector3(-1.5f, 0, 1.5f), 0);
+            player.PlayerChar.Heal(1000);
+            Engine.Wait(0.5f);
+        }
+        Assert.True(boss.transform.position.x < -8f || boss.transform.position.z > 8f);
+        Assert.True(OverFloor(boss));
+    }
+
     private static EvilZoneController[] Zones(EvilsZoneController group) => (EvilZoneController[])Build.Get(group, "controllers");
     private static bool Active(EvilsZoneController group) => Zones(group)[0].gameObject.activeSelf;
 

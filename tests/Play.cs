@@ -19,6 +19,16 @@ public static class Play
         World.Command($"release {key}");
     }
 
+    /// <summary>Walks with the key held up to the room's low wall and jumps over it.</summary>
+    public static void JumpOverWall(string key)
+    {
+        Key(key, true);
+        Engine.Wait(3f);
+        Tap("space");
+        Engine.Wait(1f);
+        Key(key, false);
+    }
+
     /// <summary>Press and release on the next frame.</summary>
     public static void Tap(string key)
     {

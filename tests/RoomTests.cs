@@ -103,23 +103,52 @@ public class RoomTests
     public void J14_AFallCostsHealthAndRespawnsAtTheEntryOrLosesTheRun()
     {
         var player = Play.StartRun();
-        Play.Hold("a", 2.6f);
-        Engine.Wait(1.5f);
+        World.Command("look 450 0");
+        Play.JumpOverWall("w");
+        Engine.Wait(0.5f);
         Assert.Equal(80, player.PlayerChar.CurrentHealth);
         Assert.DoesNotContain("screen: clear", World.Show());
         Engine.Wait(1.5f);
         Assert.Equal(new Vector3(0, 1, 0), player.transform.position);
-        Play.BreakForwardDoorAndGoThrough(player);
-        KillEnemies();
-        int health = player.PlayerChar.CurrentHealth;
-        Play.Hold("d", 2.6f);
-        Engine.Wait(3f);
-        Assert.Equal(health - 20, player.PlayerChar.CurrentHealth);
-        Assert.Equal(-8f, player.transform.position.z, 1);
+        Engine.Wait(1f);
+        World.Command("look 1800 0");
+        Play.Hold("w", 1.7f);
+        Engine.Wait(1f);
+        for (int i = 0; i < 3; i++) { Play.Tap("lmb"); Engine.Wait(0.7f); }
+        Play.Hold("e", 2f);
+        Engine.Wait(4f);
+        Assert.Equal(new[] { "GameOperationScene", "UpgradeRoom" }, Engine.LoadedSceneNames);
+        Assert.Equal(80, player.PlayerChar.CurrentHealth);
+        Assert.Equal(1f, player.transform.position.y, 1);
+        Play.JumpOverWall("d");
+        Engine.Wait(2f);
+        Assert.Equal(60, player.PlayerChar.CurrentHealth);
+        Assert.Equal(8f, player.transform.position.z, 1);
         player.PlayerChar.GetDamage(player.PlayerChar.CurrentHealth - 15);
-        Play.Hold("d", 2.6f);
-        Engine.Wait(3f);
+        Play.JumpOverWall("d");
+        Engine.Wait(2f);
         Assert.Equal(new[] { "LoseGameScene" }, Engine.LoadedSceneNames);
+    }
+
+    [Fact]
+    public void TheWallAndTheDoorsHoldThePlayerInTheRoom()
+    {
+        var player = Play.StartRun();
+        Play.Place(player, new Vector3(5, 1, -5), 90);
+        Play.Key("shift", true);
+        Play.Hold("w", 2f);
+        Play.Key("shift", false);
+        Assert.InRange(player.transform.position.x, 8.9f, 9.2f);
+        Assert.Equal(1f, player.transform.position.y, 1);
+        var left = Object.FindObjectsByType<DoorDestroyLogic>(FindObjectsSortMode.None).Single(d => d.transform.position.x < -9).GetComponent<Character>();
+        for (int i = 0; i < 5; i++) { player.PlayerChar.GetDamage(1, left); Engine.Wait(0.2f); }
+        Assert.InRange(player.transform.position.x, 8.9f, 9.2f);
+        player.PlayerChar.EffectListController.AddEffect(World.Assets.DashAttack);
+        Play.Place(player, new Vector3(0, 1, 6), 0);
+        Play.Tap("z");
+        Engine.Wait(1f);
+        Assert.InRange(player.transform.position.z, 8.9f, 9.4f);
+        Assert.Equal(30 - 13, Object.FindObjectsByType<DoorDestroyLogic>(FindObjectsSortMode.None).Single(d => d.transform.position.z > 9).GetComponent<Character>().CurrentHealth);
     }
 
     [Fact]

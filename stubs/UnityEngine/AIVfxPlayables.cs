@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.AI's NavMeshAgent (straight-line steering, no navmesh), UnityEngine.VFX's
+// Stand-in for UnityEngine.AI's NavMeshAgent (straight-line steering that, like an agent on a baked navmesh,
+// stays over the floor it stands on; no navmesh), UnityEngine.VFX's
 // VisualEffect (a playing flag, nothing drawn) and UnityEngine.Playables' PlayableDirector (a timer
 // that raises stopped at the end of its duration).
 using System;
@@ -22,6 +23,12 @@ namespace UnityEngine.AI
             return true;
         }
 
+        private bool OnFloor(Vector3 step, float floor) => Ground(transform.position + step) is float y && MathF.Abs(y - floor) < 0.3f;
+
+        /// <summary>The height of the solid surface below the point, if any.</summary>
+        private static float? Ground(Vector3 p) =>
+            Physics.Raycast(new Ray(p, Vector3.down), out var hit, 10f, Physics.AllLayers, QueryTriggerInteraction.Ignore) ? hit.point.y : (float?)null;
+
         public float remainingDistance => _hasPath ? Vector3.Distance(Flat(transform.position), Flat(destination)) : 0;
         private static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
 
@@ -32,6 +39,19 @@ namespace UnityEngine.AI
             if (!isStopped && _hasPath && remainingDistance > stoppingDistance)
                 desired = (Flat(destination) - Flat(transform.position)).normalized * speed;
             velocity = Vector3.MoveTowards(velocity, desired, acceleration * dt);
+            // Steering and pushes stop at the floor's edge and at anything standing higher or lower on it;
+            // each axis is tried alone so the agent slides along the edge.
+            var floor = Ground(transform.position);
+            if (floor != null)
+            {
+                var v = velocity;
+                if (!OnFloor(velocity * dt, floor.Value))
+                {
+                    if (!OnFloor(new Vector3(v.x, 0, 0) * dt, floor.Value)) v.x = 0;
+                    if (!OnFloor(new Vector3(v.x, 0, v.z) * dt, floor.Value)) v.z = 0;
+                }
+                velocity = v;
+            }
             transform.position += velocity * dt;
             if (_hasPath && remainingDistance <= stoppingDistance) _hasPath = false;
         }

@@ -212,7 +212,8 @@ namespace UnityEngine
         internal override Shape WorldShape() => CapsuleShape(transform, center, radius, height);
     }
 
-    /// <summary>A capsule that moves, stops on a collider below and reports isGrounded; nothing else collides.</summary>
+    /// <summary>A capsule that moves: solid colliders in its way stop it (it slides along them), it stands on a
+    /// collider below, also one its lower half has sunk into (pushed out on top, as Unity does), and reports isGrounded.</summary>
     public class CharacterController : Collider
     {
         public Vector3 center;
@@ -227,23 +228,61 @@ namespace UnityEngine
         public CollisionFlags Move(Vector3 motion)
         {
             var start = transform.position;
-            var target = start + new Vector3(motion.x, 0, motion.z);
-            float bottomOffset = transform.TransformPoint(center).y - start.y - height * MathF.Abs(transform.lossyScale.y) / 2;
+            var flat = new Vector3(motion.x, 0, motion.z);
+            var step = Free(start, flat);
+            var flags = step == flat ? CollisionFlags.None : CollisionFlags.Sides;
+            if (flags != CollisionFlags.None)
+            {
+                var rest = flat - step;
+                step += Free(start + step, new Vector3(rest.x, 0, 0));
+                step += Free(start + step, new Vector3(0, 0, rest.z));
+            }
+            var target = start + step;
+            var shape = WorldShape();
+            float bottom = MathF.Min(shape.a.y, shape.b.y) - shape.r, middle = (shape.a.y + shape.b.y) / 2;
             isGrounded = false;
             float dy = motion.y;
             if (motion.y <= 0)
             {
-                var origin = new Vector3(target.x, start.y + bottomOffset + stepOffset, target.z);
-                float length = stepOffset - motion.y + 0.001f;
+                var origin = new Vector3(target.x, middle, target.z);
+                float length = middle - bottom - motion.y + 0.001f;
                 if (Physics.Cast(new Ray(origin, Vector3.down), length, Physics.AllLayers, QueryTriggerInteraction.Ignore, this, out var hit))
                 {
-                    dy = hit.point.y - (start.y + bottomOffset);
+                    dy = hit.point.y - bottom;
                     isGrounded = true;
                 }
             }
             transform.position = target + new Vector3(0, dy, 0);
             velocity = Time.deltaTime > 0 ? (transform.position - start) / Time.deltaTime : Vector3.zero;
-            return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
+            return flags | (isGrounded ? CollisionFlags.Below : CollisionFlags.None);
+        }
+
+        /// <summary>The part of a flat move from <paramref name="from"/> that runs into no solid collider.</summary>
+        private Vector3 Free(Vector3 from, Vector3 delta)
+        {
+            if (delta == Vector3.zero || !Blocked(from, delta)) return delta;
+            float lo = 0, hi = 1;
+            for (int i = 0; i < 8; i++)
+            {
+                float mid = (lo + hi) / 2;
+                if (Blocked(from, delta * mid)) hi = mid; else lo = mid;
+            }
+            return delta * lo;
+        }
+
+        /// <summary>Whether the capsule, its lower end raised by the step offset, would newly overlap a solid collider.</summary>
+        private bool Blocked(Vector3 from, Vector3 delta)
+        {
+            var shape = WorldShape();
+            var up = Vector3.up * MathF.Min(stepOffset, MathF.Abs(shape.b.y - shape.a.y));
+            shape.r += 0.01f;
+            if (shape.a.y < shape.b.y) shape.a += up; else shape.b += up;
+            var offset = from - transform.position;
+            var now = Shape.Capsule(shape.a + offset, shape.b + offset, shape.r);
+            var then = Shape.Capsule(now.a + delta, now.b + delta, shape.r);
+            foreach (var c in Physics.Colliders(Physics.AllLayers, QueryTriggerInteraction.Ignore))
+                if (c != this && Shape.Overlap(then, c.WorldShape()) && !Shape.Overlap(now, c.WorldShape())) return true;
+            return false;
         }
     }
 
@@ -260,7 +299,7 @@ namespace UnityEngine
         /// <summary>Transforms are read live here, so there is nothing to push.</summary>
         public static void SyncTransforms() { }
 
-        private static IEnumerable<Collider> Colliders(int mask, QueryTriggerInteraction q)
+        internal static IEnumerable<Collider> Colliders(int mask, QueryTriggerInteraction q)
         {
             bool triggers = q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
             foreach (var c in Object.FindObjectsByType<Collider>(FindObjectsSortMode.None))
