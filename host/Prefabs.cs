@@ -85,14 +85,14 @@ public class GamePrefabs
     private GameObject Shooter()
     {
         var go = Obj("Shooter");
-        var (_, character) = Enemy(go, GameAssets.Stats("ShooterStats", 40, 5, 0, 0));
+        var (_, character) = Enemy(go, GameAssets.Stats("ShooterStats", 40, 2, 0, 0));
         var agent = Add<UnityEngine.AI.NavMeshAgent>(go, ("speed", 3f));
         var animator = go.AddComponent<Animator>();
         animator.AddClipEvent("Reload", 1.5f, "OnEndReload");
         var tracer = Obj("Tracer").AddComponent<TrailRenderer>();
         var decal = Obj("Decal");
         Add<DestroyElementByTime>(decal, ("timeToDestroy", 3f));
-        var shooter = Add<Shooter>(go, ("timeBetweenShoot", 1f), ("distanceSqrToPlayer", 36f), ("angleOfRecoil", 1f), ("baseAmmo", 5),
+        var shooter = Add<Shooter>(go, ("timeBetweenShoot", 1.5f), ("distanceSqrToPlayer", 36f), ("angleOfRecoil", 1f), ("baseAmmo", 5),
             ("bulletDistance", 40f), ("animator", animator), ("tracerDuration", 0.2f), ("gun", Obj("Gun", go.transform, new Vector3(0.3f, 0.4f, 0.6f)).transform),
             ("tracerLine", tracer), ("decal", decal), ("shot", Audio(go, Clip("shot", 0.3f))));
         go.AddComponent<EnemyAI>();

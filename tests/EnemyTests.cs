@@ -20,27 +20,48 @@ public class EnemyTests
         for (int f = 0; f < 300 && shooter.ammoCount == 0; f++) Engine.Frame();
         Assert.Equal(5, shooter.ammoCount);
         Assert.Equal(1, animator.TriggerCount("Reload"));
-        int health = player.PlayerChar.CurrentHealth;
-        Engine.Wait(1.4f);
+        int health = player.PlayerChar.CurrentHealth, damage = shooter.GetComponent<Character>().CurrentDamage;
+        float interval = (float)Build.Get(shooter, "timeBetweenShoot");
+        Engine.Wait(interval + 0.4f);
         Assert.Equal(1, Count<TrailRenderer>("Tracer(Clone)"));
-        Assert.Equal(health - 5, player.PlayerChar.CurrentHealth);
+        Assert.Equal(health - damage, player.PlayerChar.CurrentHealth);
         Play.Map.IsGameStoped = true;
-        Engine.Wait(2f);
-        Assert.Equal(health - 5, player.PlayerChar.CurrentHealth);
+        Engine.Wait(2 * interval);
+        Assert.Equal(health - damage, player.PlayerChar.CurrentHealth);
         Assert.Equal(4, shooter.ammoCount);
         Play.Map.IsGameStoped = false;
         var wall = new GameObject("Wall");
         wall.transform.position = Vector3.Lerp(shooter.transform.position, player.transform.position, 0.5f);
         wall.transform.rotation = shooter.transform.rotation;
         wall.AddComponent<BoxCollider>().size = new Vector3(6, 6, 0.2f);
-        Engine.Wait(1f);
-        Assert.Equal(health - 5, player.PlayerChar.CurrentHealth);
+        Engine.Wait(interval);
+        Assert.Equal(health - damage, player.PlayerChar.CurrentHealth);
         Assert.Equal(1, Count<DestroyElementByTime>("Decal(Clone)"));
         Object.Destroy(wall);
-        Engine.Wait(3.2f);
+        Engine.Wait(3 * interval + 0.2f);
         Assert.Equal(0, Count<DestroyElementByTime>("Decal(Clone)"));
-        Assert.Equal(health - 20, player.PlayerChar.CurrentHealth);
+        Assert.Equal(health - 4 * damage, player.PlayerChar.CurrentHealth);
         Assert.Equal(2, animator.TriggerCount("Reload"));
+    }
+
+    [Fact]
+    public void TheFirstArenaIsClearedWithTheMeleeAttackAloneKeepingHalfTheHealth()
+    {
+        var player = Play.StartRun(4);
+        var shooters = Play.EnterArena(player).ToList();
+        Engine.Wait(1f);
+        for (int step = 0; step < 400 && shooters.Any(s => s != null); step++)
+        {
+            var p = player.transform.position;
+            var target = shooters.Where(s => s != null).OrderBy(s => (s.transform.position - p).sqrMagnitude).First().transform.position;
+            float yaw = System.MathF.Atan2(target.x - p.x, target.z - p.z) * 180 / System.MathF.PI;
+            float turn = ((yaw - player.PlayerCtrl.CamController.Cam.eulerAngles.y) % 360 + 540) % 360 - 180;
+            World.Command(string.Create(System.Globalization.CultureInfo.InvariantCulture, $"look {turn * 10} 0"));
+            if ((target - p).magnitude > 1.8f) Play.Hold("w", 0.2f);
+            else { Play.Tap("lmb"); Engine.Wait(0.7f); }
+        }
+        Assert.All(shooters, s => Assert.True(s == null));
+        Assert.InRange(player.PlayerChar.CurrentHealth, 50, 99);
     }
 
     [Fact]
