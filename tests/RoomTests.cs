@@ -143,6 +143,9 @@ public class RoomTests
         var left = Object.FindObjectsByType<DoorDestroyLogic>(FindObjectsSortMode.None).Single(d => d.transform.position.x < -9).GetComponent<Character>();
         for (int i = 0; i < 5; i++) { player.PlayerChar.GetDamage(1, left); Engine.Wait(0.2f); }
         Assert.InRange(player.transform.position.x, 8.9f, 9.2f);
+        World.Command("look -850 0");
+        Play.Hold("w", 1f);
+        Assert.True(player.transform.position.z > -2f);
         player.PlayerChar.EffectListController.AddEffect(World.Assets.DashAttack);
         Play.Place(player, new Vector3(0, 1, 6), 0);
         Play.Tap("z");

@@ -97,12 +97,14 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>The gap between a capsule and another shape; zero or less where they overlap.</summary>
+        public static float Gap(Shape cap, Shape other) =>
+            other.box ? SegmentBox(cap.a, cap.b, other) - cap.r : SegmentSegment(cap.a, cap.b, other.a, other.b) - cap.r - other.r;
+
         public static bool Overlap(Shape p, Shape q)
         {
-            if (!p.box && !q.box) return SegmentSegment(p.a, p.b, q.a, q.b) <= p.r + q.r;
             if (p.box && q.box) return BoxBox(p, q);
-            var box = p.box ? p : q; var cap = p.box ? q : p;
-            return SegmentBox(cap.a, cap.b, box) <= cap.r;
+            return p.box ? Gap(q, p) <= 0 : Gap(p, q) <= 0;
         }
 
         /// <summary>Distance along the ray to the surface, or -1; a ray that starts inside finds nothing.</summary>
@@ -270,7 +272,8 @@ namespace UnityEngine
             return delta * lo;
         }
 
-        /// <summary>Whether the capsule, its lower end raised by the step offset, would newly overlap a solid collider.</summary>
+        /// <summary>Whether the capsule, its lower end raised by the step offset, would run into a solid collider, or
+        /// further into one it already touches.</summary>
         private bool Blocked(Vector3 from, Vector3 delta)
         {
             var shape = WorldShape();
@@ -281,7 +284,11 @@ namespace UnityEngine
             var now = Shape.Capsule(shape.a + offset, shape.b + offset, shape.r);
             var then = Shape.Capsule(now.a + delta, now.b + delta, shape.r);
             foreach (var c in Physics.Colliders(Physics.AllLayers, QueryTriggerInteraction.Ignore))
-                if (c != this && Shape.Overlap(then, c.WorldShape()) && !Shape.Overlap(now, c.WorldShape())) return true;
+            {
+                if (c == this) continue;
+                float gap = Shape.Gap(then, c.WorldShape());
+                if (gap < 0 && gap < Shape.Gap(now, c.WorldShape()) - 1e-5f) return true;
+            }
             return false;
         }
     }
