@@ -230,17 +230,24 @@ namespace UnityEngine
         public CollisionFlags Move(Vector3 motion)
         {
             var start = transform.position;
+            var shape = WorldShape();
+            // What a flat move must keep clear: the capsule with its lower end raised by the step offset and a
+            // little skin, against the solid colliders as they stand now.
+            var body = shape;
+            body.r += 0.01f;
+            var up = Vector3.up * MathF.Min(stepOffset, MathF.Abs(shape.b.y - shape.a.y));
+            if (body.a.y < body.b.y) body.a += up; else body.b += up;
+            var solids = Physics.Colliders(Physics.AllLayers, QueryTriggerInteraction.Ignore).Where(c => c != this).Select(c => c.WorldShape()).ToList();
             var flat = new Vector3(motion.x, 0, motion.z);
-            var step = Free(start, flat);
+            var step = Free(body, solids, Vector3.zero, flat);
             var flags = step == flat ? CollisionFlags.None : CollisionFlags.Sides;
             if (flags != CollisionFlags.None)
             {
                 var rest = flat - step;
-                step += Free(start + step, new Vector3(rest.x, 0, 0));
-                step += Free(start + step, new Vector3(0, 0, rest.z));
+                step += Free(body, solids, step, new Vector3(rest.x, 0, 0));
+                step += Free(body, solids, step, new Vector3(0, 0, rest.z));
             }
             var target = start + step;
-            var shape = WorldShape();
             float bottom = MathF.Min(shape.a.y, shape.b.y) - shape.r, middle = (shape.a.y + shape.b.y) / 2;
             isGrounded = false;
             float dy = motion.y;
@@ -259,35 +266,28 @@ namespace UnityEngine
             return flags | (isGrounded ? CollisionFlags.Below : CollisionFlags.None);
         }
 
-        /// <summary>The part of a flat move from <paramref name="from"/> that runs into no solid collider.</summary>
-        private Vector3 Free(Vector3 from, Vector3 delta)
+        /// <summary>The part of a flat move, from <paramref name="from"/> past the start, that runs into no solid.</summary>
+        private static Vector3 Free(Shape body, List<Shape> solids, Vector3 from, Vector3 delta)
         {
-            if (delta == Vector3.zero || !Blocked(from, delta)) return delta;
+            if (delta == Vector3.zero || !Blocked(body, solids, from, delta)) return delta;
             float lo = 0, hi = 1;
             for (int i = 0; i < 8; i++)
             {
                 float mid = (lo + hi) / 2;
-                if (Blocked(from, delta * mid)) hi = mid; else lo = mid;
+                if (Blocked(body, solids, from, delta * mid)) hi = mid; else lo = mid;
             }
             return delta * lo;
         }
 
-        /// <summary>Whether the capsule, its lower end raised by the step offset, would run into a solid collider, or
-        /// further into one it already touches.</summary>
-        private bool Blocked(Vector3 from, Vector3 delta)
+        /// <summary>Whether the moved body would run into a solid, or further into one it already touches.</summary>
+        private static bool Blocked(Shape body, List<Shape> solids, Vector3 from, Vector3 delta)
         {
-            var shape = WorldShape();
-            var up = Vector3.up * MathF.Min(stepOffset, MathF.Abs(shape.b.y - shape.a.y));
-            shape.r += 0.01f;
-            if (shape.a.y < shape.b.y) shape.a += up; else shape.b += up;
-            var offset = from - transform.position;
-            var now = Shape.Capsule(shape.a + offset, shape.b + offset, shape.r);
-            var then = Shape.Capsule(now.a + delta, now.b + delta, shape.r);
-            foreach (var c in Physics.Colliders(Physics.AllLayers, QueryTriggerInteraction.Ignore))
+            var now = Shape.Capsule(body.a + from, body.b + from, body.r);
+            var then = Shape.Capsule(now.a + delta, now.b + delta, body.r);
+            foreach (var solid in solids)
             {
-                if (c == this) continue;
-                float gap = Shape.Gap(then, c.WorldShape());
-                if (gap < 0 && gap < Shape.Gap(now, c.WorldShape()) - 1e-5f) return true;
+                float gap = Shape.Gap(then, solid);
+                if (gap < 0 && gap < Shape.Gap(now, solid) - 1e-5f) return true;
             }
             return false;
         }
