@@ -45,9 +45,8 @@ public class LocationGenerator
             for (int r = 0; r < rows - 1; r++)
                 for (int c = 0; c < cols; c++)
                 {
-                    // Second pass: an empty cell with a filled cell just in front of it. It runs
-                    // over the whole grid, so it can place more than one end room.
-                    if (locationMap[r, c] == null && locationMap[r + 1, c] != null)
+                    // Second pass: the first empty cell with a filled cell just in front of it.
+                    if (!_isHasEndRoom && locationMap[r, c] == null && locationMap[r + 1, c] != null)
                     {
                         _isHasEndRoom = true;
                         GenerateEndRoom(r, c, locs[LocationType.EndRoom][0]);
@@ -62,8 +61,8 @@ public class LocationGenerator
                 {
                     // Third pass: reuses an existing cell in front of a filled one, overwriting
                     // it. The start room is never replaced, and a cell behind the start room only
-                    // once more than 4 rooms exist.
-                    if (locationMap[r + 1, c] != null)
+                    // once more than 4 rooms exist. Only the first such cell is taken.
+                    if (!_isHasEndRoom && locationMap[r + 1, c] != null)
                     {
                         if ((locationMap[r + 1, c].type != LocationType.Start || roomCounts > 4) &&
                             locationMap[r, c].type != LocationType.Start)

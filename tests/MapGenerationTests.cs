@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -15,7 +16,7 @@ public class MapGenerationTests
         return so;
     }
 
-    private static GameManager MadeByInstaller(int seed)
+    private static GameManager MadeByInstaller(int seed, int size)
     {
         Random.InitState(seed);
         SceneContext context = null;
@@ -24,6 +25,7 @@ public class MapGenerationTests
             var go = new GameObject("SceneContext");
             context = go.AddComponent<SceneContext>();
             var installer = go.AddComponent<GameManagerInstaller>();
+            installer.rows = installer.columns = size;
             installer.locs = new LocationSO[]
             {
                 Location<StartLocationSO>("StartRoom", LocationType.Start),
@@ -39,7 +41,7 @@ public class MapGenerationTests
     }
 
     [Fact]
-    public void J2_EveryDoorLeadsToAMatchingDoorAndAnEndRoomExists()
+    public void J2_EveryDoorLeadsToAMatchingDoorAndOneEndRoomExistsAlsoWhenTheFallbackPassesPlaceIt()
     {
         var sides = new Dictionary<LocationDoors, (int dr, int dc, LocationDoors back)>
         {
@@ -48,18 +50,18 @@ public class MapGenerationTests
             [LocationDoors.Left] = (0, -1, LocationDoors.Right),
             [LocationDoors.Right] = (0, 1, LocationDoors.Left),
         };
-        for (int seed = 1; seed <= 20; seed++)
+        foreach (var (seed, size) in Enumerable.Range(1, 20).Select(s => (s, 10)).Append((1, 3)))
         {
-            var gm = MadeByInstaller(seed);
-            Assert.Equal((5, 5), (gm.CurrentRow, gm.CurrentColumn));
-            Assert.IsType<StartLocation>(gm.GetLocation(5, 5));
-            bool endRoom = false;
+            var gm = MadeByInstaller(seed, size);
+            Assert.Equal((size / 2, size / 2), (gm.CurrentRow, gm.CurrentColumn));
+            Assert.IsType<StartLocation>(gm.GetLocation(size / 2, size / 2));
+            int endRooms = 0;
             for (int r = 0; r < gm.Rows; r++)
                 for (int c = 0; c < gm.Columns; c++)
                 {
                     var loc = gm.GetLocation(r, c);
                     if (loc == null) continue;
-                    if (loc.type == LocationType.EndRoom && loc.doors == LocationDoors.Forward) endRoom = true;
+                    if (loc.type == LocationType.EndRoom && loc.doors == LocationDoors.Forward) endRooms++;
                     foreach (var (door, (dr, dc, back)) in sides)
                     {
                         if ((loc.doors & door) == 0) continue;
@@ -69,7 +71,7 @@ public class MapGenerationTests
                         Assert.True(next != null && (next.doors & back) != 0, $"seed {seed}: ({r},{c}) {door} has no matching door");
                     }
                 }
-            Assert.True(endRoom, $"seed {seed}: no end room with only a Forward door");
+            Assert.True(endRooms == 1, $"seed {seed}, {size}x{size}: {endRooms} end rooms with only a Forward door");
         }
     }
 }
