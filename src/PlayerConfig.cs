@@ -7,10 +7,10 @@ using UnityEngine;
 public class PlayerConfig : ScriptableObject
 {
     /// <summary>
-    /// Added to the vertical speed every airborne frame; jumpVelocity must be negative for a jump
-    /// to go up.
+    /// Added to the vertical speed every airborne frame; negative pulls down, and a positive
+    /// jumpVelocity goes up.
     /// </summary>
-    public float gravity = 9.8f;
+    public float gravity = -9.8f;
     
     public float speed = 5;
     public float runSpeed = 7;

@@ -25,7 +25,7 @@ public class PlayerController : MonoBehaviour, IDisposable
     private Vector3 _punchDir;
 
     /// <summary>
-    /// In this class a negative value is treated as upward; see the check in Update.
+    /// Vertical speed: positive is up.
     /// </summary>
     private float _yAspect;
     private bool _isRunning;
@@ -125,8 +125,8 @@ public class PlayerController : MonoBehaviour, IDisposable
         // Crouch wins over run; the result is scaled by the character's current multiplier.
         float speed = (_isSit ? _config.sitSpeed : _isRunning ? _config.runSpeed : _config.speed) * _character.SpeedMultiplier;
         
-        // Uses last frame's grounded state: on the first frame off a ledge, upward speed is
-        // cleared so the player falls instead of rising.
+        // Uses last frame's grounded state: on the first frame off a ledge, the downward speed kept
+        // since landing is cleared so the fall starts from rest.
         if(isBeenGrounded && !_cc.isGrounded && _yAspect < 0)
             _yAspect = 0;
         if(!_cc.isGrounded)

@@ -62,6 +62,10 @@ public class ControlTests
         player.PlayerChar.EffectListController.AddEffect(World.Assets.DoubleJump);
         Assert.True(HighestOfJumps(player, 2) > single + 0.3f);
         Assert.Equal(floor, player.transform.position.y, 2);
+        player.GetComponent<PlayerController>().LoadData(ScriptableObject.CreateInstance<PlayerConfig>());
+        Play.Hold("space", 0.1f);
+        Engine.Wait(3f);
+        Assert.Equal(floor, player.transform.position.y, 2);
     }
 
     [Fact]
