@@ -17,8 +17,8 @@ public class ButtonAnimator : MonoBehaviour
     }
 
     /// <summary>
-    /// The click action fires on pointer release, once the release animation completes. This means
-    /// the normal Button click path no longer runs it.
+    /// The click action fires on a click of an interactable button, once the release animation
+    /// completes. This means the normal Button click path no longer runs it.
     /// </summary>
     private void AddPressAnimationToButton(Button button)
     {
@@ -42,8 +42,8 @@ public class ButtonAnimator : MonoBehaviour
         trigger.triggers.Add(pressEntry);
 
         EventTrigger.Entry releaseEntry = new EventTrigger.Entry();
-        releaseEntry.eventID = EventTriggerType.PointerUp;
-        releaseEntry.callback.AddListener((data) => { OnButtonRelease(button, originalOnClick); });
+        releaseEntry.eventID = EventTriggerType.PointerClick;
+        releaseEntry.callback.AddListener((data) => { OnButtonRelease(button, button.interactable ? originalOnClick : null); });
         trigger.triggers.Add(releaseEntry);
     }
 

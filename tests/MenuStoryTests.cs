@@ -33,6 +33,9 @@ public class MenuStoryTests
         Assert.Equal(1f, Named("UseKeys").transform.localScale.x, 2);
         World.Command("click Close");
         Engine.Wait(1f);
+        Assert.Equal(0f, panel.anchoredPosition.y, 1);
+        World.Command("click Close");
+        Engine.Wait(1f);
         Assert.Equal(-940f, panel.anchoredPosition.y, 1);
         var play = Named("Play").transform;
         Pointer("Play", ExecuteEvents.pointerEnterHandler);
@@ -41,10 +44,14 @@ public class MenuStoryTests
         Pointer("Play", ExecuteEvents.pointerDownHandler);
         Engine.Wait(0.15f);
         Assert.Equal(0.9f, play.localScale.x, 2);
-        Assert.Null(Object.FindFirstObjectByType<Fader>());
+        Pointer("Play", ExecuteEvents.pointerExitHandler);
         Pointer("Play", ExecuteEvents.pointerUpHandler);
-        Engine.Wait(0.15f);
+        Engine.Wait(0.3f);
         Assert.Equal(1f, play.localScale.x, 2);
+        Assert.Null(Object.FindFirstObjectByType<Fader>());
+        World.Command("click Play");
+        Assert.Null(Object.FindFirstObjectByType<Fader>());
+        Engine.Wait(0.15f);
         var fade = (Material)Build.Get(Object.FindFirstObjectByType<Fader>(), "mat");
         for (int f = 0; f < 120 && fade.GetFloat("_FadeCof") < 1f; f++) Engine.Frame();
         Assert.Equal(new[] { "MainMenuScene" }, Engine.LoadedSceneNames);
