@@ -70,7 +70,7 @@ public class PoisonSpitEffect : ActiveEffectOnButton
         audio.Play();
 
         // Nothing is spawned beyond the spit and sound if the ray hits nothing within distance;
-        // the spit object then stays in place.
+        // the spit object is then removed.
         if (Physics.Raycast(new Ray(camPos, _player.PlayerCamera.transform.forward * _distance), out RaycastHit hit, _distance, ~0,  QueryTriggerInteraction.Ignore))
         {
             // Flight time grows with hit distance, e.g. 5 units at 0.1 gives 0.5 s.
@@ -122,6 +122,8 @@ public class PoisonSpitEffect : ActiveEffectOnButton
                     }
             }
         }
+        else
+            GameObject.Destroy(spit.gameObject);
     }
 
 }

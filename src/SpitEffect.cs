@@ -53,7 +53,7 @@ public class SpitEffect : ActiveEffectOnButton
         lazer.SetAudioClip(_clip);
         lazer.Play();
 
-        // A miss spawns the projectile but never moves or destroys it, and deals no damage.
+        // A miss removes the projectile at once and deals no damage.
         if (Physics.Raycast(new Ray(camPos, _player.PlayerCamera.transform.forward * _distance), out RaycastHit hit, _distance, -1, QueryTriggerInteraction.Ignore))
         {
             // Flight time grows with distance: a hit at 10 units with spitDuration 2 takes 20
@@ -98,5 +98,7 @@ public class SpitEffect : ActiveEffectOnButton
                 }
             }
         }
+        else
+            Object.Destroy(spitBullet.gameObject);
     }
 }

@@ -108,6 +108,12 @@ public class CombatTests
         Assert.Equal(10, door.CurrentHealth);
         Engine.Wait(0.3f);
         Assert.True(door == null);
+        World.Command("look 0 900");
+        Engine.Wait(0.3f);
+        Play.Tap("z");
+        Play.Tap("x");
+        Engine.Wait(1f);
+        Assert.DoesNotContain(Object.FindObjectsByType<Transform>(FindObjectsSortMode.None), t => t.name == "Spit(Clone)");
     }
 
     [Fact]
