@@ -213,7 +213,7 @@ public class EffectListController : MonoBehaviour
                     }
                 }
 
-                return count > 3;
+                return count < 3;
             }
         }
 

@@ -44,7 +44,7 @@ public class Fader : MonoBehaviour
     {
         if (!inFade)
         {
-            mat.SetFloat("_FadeCof", 1f);
+            mat.SetFloat("_FadeCof", faded ? 1f : -1f);
             img.raycastTarget = faded;
         }
     }
