@@ -19,13 +19,13 @@ public class EvilZoneController : MonoBehaviour
     private Coroutine cor;
 
     /// <summary>
-    /// A previous run is not stopped, so overlapping calls run two sequences at once.
+    /// A previous run is stopped before the new one starts.
     /// </summary>
     public void Use()
     {
         if (cor != null)
         {
-            cor = null;
+            StopCoroutine(cor);
         }
 
         cor = StartCoroutine(Wait());

@@ -69,11 +69,11 @@ public class InputController: IDisposable
 
     public void Dispose()
     {
-        // Only performed is removed here for Move and Look, and the Z, X and C skills are not
-        // removed at all.
         input.Game.Move.performed -= OnMoveAction;
+        input.Game.Move.canceled -= OnMoveAction;
 
         input.Game.Look.performed -= OnLookAction;
+        input.Game.Look.canceled -= OnLookAction;
 
         input.UpgradeSystem.MouseDelta.performed -= OnMoveCursourAction;
         input.UpgradeSystem.MouseDelta.canceled -= OnMoveCursourAction;
@@ -93,8 +93,19 @@ public class InputController: IDisposable
         input.Game.Interact.started -= OnEAction;
         input.Game.Interact.canceled -= OnEAction;
 
+        input.Game.ZSkill.started -= OnZAction;
+        input.Game.ZSkill.canceled -= OnZAction;
+
+        input.Game.XSkill.started -= OnXAction;
+        input.Game.XSkill.canceled -= OnXAction;
+
+        input.Game.CSkill.started -= OnCAction;
+        input.Game.CSkill.canceled -= OnCAction;
+
         input.UpgradeSystem.UseCursour.started -= OnUseCursourAction;
         input.UpgradeSystem.UseCursour.canceled -= OnUseCursourAction;
+
+        input.Dispose();
     }
 
     /// <summary>

@@ -22,11 +22,12 @@ public class LocationBootstraper : MonoBehaviour
 
     public void LoadLocationData(Location loc, LocationDoors playerSpawn)
     {
-        // Null-conditional because a room may not have a door on every side.
-        DoorFWD?.Initialize();
-        DoorBWD?.Initialize();   
-        DoorLFT?.Initialize();
-        DoorRGT?.Initialize();
+        // Checked because a room may not have a door on every side; Unity's null check also catches
+        // an unassigned field.
+        if (DoorFWD != null) DoorFWD.Initialize();
+        if (DoorBWD != null) DoorBWD.Initialize();
+        if (DoorLFT != null) DoorLFT.Initialize();
+        if (DoorRGT != null) DoorRGT.Initialize();
 
         // Stored so Respawn can replay the same entry.
         fromSpawn = playerSpawn;

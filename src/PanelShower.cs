@@ -122,9 +122,6 @@ public class PanelShower : MonoBehaviour
                             {
                                 button.interactable = true;
                             }
-                            // onPanelShow fires once per animated item, not once per panel, and
-                            // never fires when the panel has no children.
-                            onPanelShow?.Invoke();
                         }));
             }
         }
@@ -135,6 +132,7 @@ public class PanelShower : MonoBehaviour
             .OnComplete(() => 
             {
                 isAnimating = false;
+                onPanelShow?.Invoke();
             })
             .Play();
     }

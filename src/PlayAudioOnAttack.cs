@@ -49,8 +49,8 @@ public class PlayAudioOnAttack : MonoBehaviour
         // Each attack spawns a fresh audio object at the player's position.
         var ac = Instantiate(Resources.Load<AudioController>("EffectAudio"), player.transform.position, Quaternion.identity);
         ac.SetAudioClip(attackClips[currentAttack]);
-        // Cycles 0, 1, 2, so attackClips needs at least three clips.
-        currentAttack = (currentAttack + 1) % 3;
+        // Cycles through attackClips in order.
+        currentAttack = (currentAttack + 1) % attackClips.Length;
         ac.Play();
     }
 }
