@@ -99,6 +99,8 @@ public class SpitEffect : ActiveEffectOnButton
             }
         }
         else
+        {
             Object.Destroy(spitBullet.gameObject);
+        }
     }
 }
