@@ -79,8 +79,8 @@ public class Bootstraper : MonoBehaviour
         // Services are cleared first, then both input modes are stopped before the controllers are
         // disposed.
         ServiceLocator.Instance.ClearServices();
-        _inputController.StopGameControll();
-        _inputController.StopUpgradeSystemControll();
+        _inputController.StopGameControl();
+        _inputController.StopUpgradeSystemControl();
         _inputController.Dispose();
         playerController.Dispose();
         _camController.Dispose();

@@ -30,13 +30,13 @@ public class CamRotater : MonoBehaviour
     }
 
     private void OnEnable() {
-        _inputController.OnPerformGameControll += ControllPerformed;  
+        _inputController.OnPerformGameControl += ControlPerformed;  
     }
 
     private void OnDisable(){
-        _inputController.OnPerformGameControll -= ControllPerformed;
+        _inputController.OnPerformGameControl -= ControlPerformed;
     }
-    private void ControllPerformed(bool isActivate){
+    private void ControlPerformed(bool isActivate){
         isActive = isActivate;
     }
     public void Punch(){

@@ -21,7 +21,7 @@ public class EndLocationBootstraper : LocationBootstraper
     public override void Respawn()
     {
         // Game control is turned back on before the end scene loads.
-        ServiceLocator.Instance.GetService<InputController>().StartGameControll();
+        ServiceLocator.Instance.GetService<InputController>().StartGameControl();
         SceneLoader.Instance.LoadScene("EndGameScene");
     }
 }

@@ -18,7 +18,7 @@ public class InputController: IDisposable
     public event Action<bool> OnLMB;
     public event Action<bool> OnE;
 
-    public event Action<bool> OnPerformGameControll;
+    public event Action<bool> OnPerformGameControl;
 
     public event Action<bool> OnUseCursour;
     public event Action<bool> OnZ;
@@ -109,24 +109,24 @@ public class InputController: IDisposable
     }
 
     /// <summary>
-    /// Locks and hides the cursor for gameplay; StopGameControll reverses this.
+    /// Locks and hides the cursor for gameplay; StopGameControl reverses this.
     /// </summary>
-    public void StartGameControll()
+    public void StartGameControl()
     {
         Cursor.visible = false;
         Cursor.lockState = CursorLockMode.Locked;
         input.Game.Enable();
-        OnPerformGameControll?.Invoke(true);
+        OnPerformGameControl?.Invoke(true);
     }
 
-    public void StopGameControll()
+    public void StopGameControl()
     {
         Cursor.visible = true;
         Cursor.lockState = CursorLockMode.None;
         input.Game.Disable();
-        OnPerformGameControll?.Invoke(false);
+        OnPerformGameControl?.Invoke(false);
     }
-    public void StartUpgradeSystemControll()
+    public void StartUpgradeSystemControl()
     {
         // The upgrade map also locks the cursor and reads raw mouse delta through OnMoveCursour.
         Cursor.visible = false;
@@ -134,7 +134,7 @@ public class InputController: IDisposable
         input.UpgradeSystem.Enable();
     }
 
-    public void StopUpgradeSystemControll()
+    public void StopUpgradeSystemControl()
     {
         Cursor.visible = true;
         Cursor.lockState = CursorLockMode.None;

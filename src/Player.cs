@@ -72,7 +72,7 @@ public class Player : MonoBehaviour
             .Join(cam.DOLocalRotateQuaternion(Quaternion.identity, enterDuration))
             .AppendCallback(() => {
                 // Control and unpausing come back only after the camera has arrived.
-                Input.StartGameControll();
+                Input.StartGameControl();
                 ServiceLocator.Instance.GetService<GameManager>().IsGameStoped = false;
                 IsInTransition = false;
                 PlayerCtrl.canMove = true;
@@ -85,7 +85,7 @@ public class Player : MonoBehaviour
     public void StartEneterAnimation(DoorFromRoom door){
         PlayerCtrl.canMove = false;
         IsInTransition = true;
-        Input.StopGameControll();
+        Input.StopGameControl();
 
         Sequence sequence = DOTween.Sequence();
 

@@ -57,7 +57,7 @@ public class ReactEffect : PassiveEffect
             return;
         }
         _isDeathStart = true;
-        _player.Input.StopGameControll();
+        _player.Input.StopGameControl();
 
         // The camera pose is saved before SetCurrentX and restored after it, so the reset does not
         // snap the camera before the tween begins.

@@ -12,7 +12,7 @@ public class RespawnOnContact : MonoBehaviour
             // A hit that would bring health to zero or less loads the lose scene without applying
             // the damage.
             if(player.PlayerChar.CurrentHealth - damage <= 0) {
-                player.Input.StopGameControll();
+                player.Input.StopGameControl();
                 SceneLoader.Instance.LoadScene("LoseGameScene");
             }
             else{

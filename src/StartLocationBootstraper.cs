@@ -46,7 +46,7 @@ public class StartLocationBootstraper : LocationBootstraper
         var pl = ServiceLocator.Instance.GetService<Player>();
         pl.PlayerCamera.gameObject.SetActive(true);
         animCamera.SetActive(false);
-        pl.Input.StartGameControll();
+        pl.Input.StartGameControl();
     }
 
     public override void Respawn()
@@ -55,7 +55,7 @@ public class StartLocationBootstraper : LocationBootstraper
         var pl = ServiceLocator.Instance.GetService<Player>();
         // Input stays off for the whole fade, and the player is moved to restartTarget instead of
         // to a door.
-        pl.Input.StopGameControll();
+        pl.Input.StopGameControl();
 
         Fader.Instance.FadeIn(() =>
         {
@@ -63,7 +63,7 @@ public class StartLocationBootstraper : LocationBootstraper
 
             Fader.Instance.FadeOut(() =>
             {
-                pl.Input.StartGameControll();
+                pl.Input.StartGameControl();
             });
         });
     }

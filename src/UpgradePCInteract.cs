@@ -87,8 +87,8 @@ public class UpgradePCInteract : MonoBehaviour, CamInteractions.IInteract
         if (_isUsed)
         {
             var ic = ServiceLocator.Instance.GetService<InputController>();
-            ic.StopGameControll();
-            ic.StartUpgradeSystemControll();
+            ic.StopGameControl();
+            ic.StartUpgradeSystemControl();
 
             var pc = ServiceLocator.Instance.GetService<Player>();
             // The camera pose is captured before the view angles are reset and put back

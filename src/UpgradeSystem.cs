@@ -190,7 +190,7 @@ public class UpgradeSystem : MonoBehaviour
         var input = ServiceLocator.Instance.GetService<InputController>();
         input.OnMoveCursour -= MoveCursour;
         input.OnUseCursour -= UseCursor;
-        input.StopUpgradeSystemControll();
+        input.StopUpgradeSystemControl();
 
         var pl = ServiceLocator.Instance.GetService<Player>();
         var camTransform = Camera.main.transform;
@@ -198,6 +198,6 @@ public class UpgradeSystem : MonoBehaviour
         DOTween.Sequence()
             .Append(camTransform.DOLocalMove(Vector3.zero, returnSpeed))
             .Join(camTransform.DOLocalRotateQuaternion(Quaternion.identity, returnSpeed))
-            .AppendCallback(() => input.StartGameControll());
+            .AppendCallback(() => input.StartGameControl());
     }
 }

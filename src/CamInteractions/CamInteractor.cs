@@ -13,7 +13,7 @@ namespace CamInteractions
         [SerializeField] private Camera cam;
         [SerializeField] private LayerMask layerMask;
         [SerializeField] private float distance;
-        private bool _canControll = true;
+        private bool _canControl = true;
 
         private IInteract enter;
         private IInteract pointerEnterer;
@@ -28,12 +28,12 @@ namespace CamInteractions
 
         public void OnEnable()
         {
-            _input.OnPerformGameControll += ControllSwitched;
+            _input.OnPerformGameControl += ControlSwitched;
             _input.OnE += OnStartInteract;
         }
         public void OnDisable()
         {
-            _input.OnPerformGameControll -= ControllSwitched;
+            _input.OnPerformGameControl -= ControlSwitched;
             _input.OnE -= OnStartInteract;
         }
 
@@ -41,9 +41,9 @@ namespace CamInteractions
         /// Cancels any running interaction and hover so no object is left in an entered or
         /// interacting state after a mode switch.
         /// </summary>
-        private void ControllSwitched(bool isActive)
+        private void ControlSwitched(bool isActive)
         {
-            _canControll= isActive;
+            _canControl= isActive;
 
             enter?.OnStopInteract();
             enter = null;
@@ -92,7 +92,7 @@ namespace CamInteractions
 
         void Update()
         {
-            if (_canControll)
+            if (_canControl)
             {
                 var ray = cam.ScreenPointToRay(Mouse.current
                         .position
