@@ -13,11 +13,11 @@ public class BaseAttackEffect : ActiveEffect
     private float _delayAttack;
     private float _rollback;
     private Transform _cam;
-    private Vector3 _overlapHalfExtens;
+    private Vector3 _overlapHalfExtents;
 
     private bool _canAttack = true;
 
-    public BaseAttackEffect(Character character, InputController controller, Vector3 overlapHalfExtens,
+    public BaseAttackEffect(Character character, InputController controller, Vector3 overlapHalfExtents,
         float delayAttack, float rollback)
     {
         _character = character;
@@ -29,7 +29,7 @@ public class BaseAttackEffect : ActiveEffect
         // Requires a PlayerController on the same object; the box follows its camera.
         _cam = _character.GetComponent<PlayerController>().CamController.Cam;
 
-        _overlapHalfExtens = overlapHalfExtens;
+        _overlapHalfExtents = overlapHalfExtents;
     }
 
     public override void Initialize()
@@ -61,7 +61,7 @@ public class BaseAttackEffect : ActiveEffect
 
         // The box centre sits half its depth ahead of the camera, so its near face starts at the
         // camera.
-        var overlaps = Physics.OverlapBox(_cam.forward * _overlapHalfExtens.z + _cam.position, _overlapHalfExtens, _cam.rotation);
+        var overlaps = Physics.OverlapBox(_cam.forward * _overlapHalfExtents.z + _cam.position, _overlapHalfExtents, _cam.rotation);
 
         Debug.Log($"Damage : {overlaps.Length}");
 

@@ -38,14 +38,14 @@ public class DialogePrinter : MonoBehaviour, IDialogePrinter
             isPrinted = false;
             this.text = text;
             oText.text = "";
-            coroutine = StartCoroutine(PrintCorotine());
+            coroutine = StartCoroutine(PrintCoroutine());
         }
     }
     public bool IsPrinted()
     {
         return isPrinted;
     }
-    IEnumerator PrintCorotine()
+    IEnumerator PrintCoroutine()
     {
         foreach (var c in text)
         {

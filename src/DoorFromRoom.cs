@@ -153,7 +153,7 @@ public class DoorFromRoom : MonoBehaviour, CamInteractions.IInteract
 
     void NextFloor()
     {
-        ServiceLocator.Instance.GetService<Player>().StartEneterAnimation(this);
+        ServiceLocator.Instance.GetService<Player>().StartEnterAnimation(this);
         // The room changes only after the fade-in finishes, hiding the switch.
         Fader.Instance.FadeIn(() => { ServiceLocator.Instance.GetService<GameManager>().NextRoom(door); });
     }

@@ -9,7 +9,7 @@ public class GameManager
     public int CurrentRow => currentLocation.row;
     public int CurrentColumn => currentLocation.column;
 
-    public bool IsGameStoped { get; set; }
+    public bool IsGameStopped { get; set; }
 
     private LocationGenerator _locationGenerator;
     private Location[,] _locations;
@@ -45,7 +45,7 @@ public class GameManager
     {
         Debug.Log($"{currentLocation.row} - {currentLocation.column} = {_locations[currentLocation.row, currentLocation.column]}");
         var res = _locations[currentLocation.row, currentLocation.column].LoadAsync();
-        IsGameStoped = true;
+        IsGameStopped = true;
         // The overlay runs only after the scene has loaded, so Initialize can find the room's
         // LocationBootstraper.
         res.completed += (x) =>

@@ -10,7 +10,7 @@ public class InputController: IDisposable
     Input input = new Input();
     public event Action<Vector2> OnMove;
     public event Action<Vector2> OnLook;
-    public event Action<Vector2> OnMoveCursour;
+    public event Action<Vector2> OnMoveCursor;
 
     public event Action<bool> OnJump;
     public event Action<bool> OnSit;
@@ -20,7 +20,7 @@ public class InputController: IDisposable
 
     public event Action<bool> OnPerformGameControl;
 
-    public event Action<bool> OnUseCursour;
+    public event Action<bool> OnUseCursor;
     public event Action<bool> OnZ;
     public event Action<bool> OnX;
     public event Action<bool> OnC;
@@ -35,8 +35,8 @@ public class InputController: IDisposable
         input.Game.Look.performed += OnLookAction;
         input.Game.Look.canceled += OnLookAction;
 
-        input.UpgradeSystem.MouseDelta.performed += OnMoveCursourAction;
-        input.UpgradeSystem.MouseDelta.canceled += OnMoveCursourAction;
+        input.UpgradeSystem.MouseDelta.performed += OnMoveCursorAction;
+        input.UpgradeSystem.MouseDelta.canceled += OnMoveCursorAction;
 
         // Buttons use started and canceled, so subscribers get true on press and false on release.
         input.Game.Sit.started += OnSitAction;
@@ -63,8 +63,8 @@ public class InputController: IDisposable
         input.Game.CSkill.started += OnCAction;
         input.Game.CSkill.canceled += OnCAction;
 
-        input.UpgradeSystem.UseCursour.started += OnUseCursourAction;
-        input.UpgradeSystem.UseCursour.canceled += OnUseCursourAction;
+        input.UpgradeSystem.UseCursour.started += OnUseCursorAction;
+        input.UpgradeSystem.UseCursour.canceled += OnUseCursorAction;
     }
 
     public void Dispose()
@@ -75,8 +75,8 @@ public class InputController: IDisposable
         input.Game.Look.performed -= OnLookAction;
         input.Game.Look.canceled -= OnLookAction;
 
-        input.UpgradeSystem.MouseDelta.performed -= OnMoveCursourAction;
-        input.UpgradeSystem.MouseDelta.canceled -= OnMoveCursourAction;
+        input.UpgradeSystem.MouseDelta.performed -= OnMoveCursorAction;
+        input.UpgradeSystem.MouseDelta.canceled -= OnMoveCursorAction;
 
         input.Game.Sit.started -= OnSitAction;
         input.Game.Sit.canceled -= OnSitAction;
@@ -102,8 +102,8 @@ public class InputController: IDisposable
         input.Game.CSkill.started -= OnCAction;
         input.Game.CSkill.canceled -= OnCAction;
 
-        input.UpgradeSystem.UseCursour.started -= OnUseCursourAction;
-        input.UpgradeSystem.UseCursour.canceled -= OnUseCursourAction;
+        input.UpgradeSystem.UseCursour.started -= OnUseCursorAction;
+        input.UpgradeSystem.UseCursour.canceled -= OnUseCursorAction;
 
         input.Dispose();
     }
@@ -128,7 +128,7 @@ public class InputController: IDisposable
     }
     public void StartUpgradeSystemControl()
     {
-        // The upgrade map also locks the cursor and reads raw mouse delta through OnMoveCursour.
+        // The upgrade map also locks the cursor and reads raw mouse delta through OnMoveCursor.
         Cursor.visible = false;
         Cursor.lockState = CursorLockMode.Locked;
         input.UpgradeSystem.Enable();
@@ -170,16 +170,16 @@ public class InputController: IDisposable
         OnE?.Invoke(context.phase == InputActionPhase.Started);
     }
 
-    private void OnMoveCursourAction(InputAction.CallbackContext context)
+    private void OnMoveCursorAction(InputAction.CallbackContext context)
     {
         // MouseDelta is also subscribed to canceled, where the value read is zero.
-        OnMoveCursour?.Invoke(context.ReadValue<Vector2>());
+        OnMoveCursor?.Invoke(context.ReadValue<Vector2>());
     }
 
-    private void OnUseCursourAction(InputAction.CallbackContext context)
+    private void OnUseCursorAction(InputAction.CallbackContext context)
     {
         // These handlers are inverted: started sends false and canceled sends true.
-        OnUseCursour?.Invoke(!(context.phase == InputActionPhase.Started));
+        OnUseCursor?.Invoke(!(context.phase == InputActionPhase.Started));
     }
 
     private void OnZAction(InputAction.CallbackContext context)

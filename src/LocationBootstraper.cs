@@ -73,7 +73,7 @@ public class LocationBootstraper : MonoBehaviour
     /// </summary>
     public virtual void Respawn()
     {
-        ServiceLocator.Instance.GetService<GameManager>().IsGameStoped = true;
+        ServiceLocator.Instance.GetService<GameManager>().IsGameStopped = true;
         Fader.Instance.FadeIn(() =>
         {
             LoadData(currentLoc, fromSpawn);

@@ -36,7 +36,7 @@ public class Player : MonoBehaviour
     /// Teleports and sets yaw, then resets the main camera's local pose to zero offset and no
     /// rotation.
     /// </summary>
-    public void SetBaseOnPostion(Transform target){
+    public void SetBaseOnPosition(Transform target){
 
         PlayerChar.transform.position = target.position;
         PlayerCtrl.CamController.SetCurrentY(target.eulerAngles.y);
@@ -73,7 +73,7 @@ public class Player : MonoBehaviour
             .AppendCallback(() => {
                 // Control and unpausing come back only after the camera has arrived.
                 Input.StartGameControl();
-                ServiceLocator.Instance.GetService<GameManager>().IsGameStoped = false;
+                ServiceLocator.Instance.GetService<GameManager>().IsGameStopped = false;
                 IsInTransition = false;
                 PlayerCtrl.canMove = true;
             }); 
@@ -82,7 +82,7 @@ public class Player : MonoBehaviour
     /// Input stays stopped when this ends; only movement is re-enabled, so the exit animation is
     /// expected to follow.
     /// </summary>
-    public void StartEneterAnimation(DoorFromRoom door){
+    public void StartEnterAnimation(DoorFromRoom door){
         PlayerCtrl.canMove = false;
         IsInTransition = true;
         Input.StopGameControl();

@@ -10,6 +10,6 @@ public class ReloadCont : MonoBehaviour
     /// </summary>
     public void OnEndReload()
     {
-        shooter.EndReaload();
+        shooter.EndReload();
     }
 }

@@ -12,7 +12,7 @@ public class ReloadState : BaseState
 
     public override void Enter()
     {
-        _shooter.Reaload();
+        _shooter.Reload();
     }
 
     public override void Update()

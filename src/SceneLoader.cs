@@ -19,7 +19,7 @@ public class SceneLoader
         }
     }
 
-    private bool isSceneLoadind = false;
+    private bool isSceneLoading = false;
 
 
 
@@ -28,9 +28,9 @@ public class SceneLoader
     public void LoadScene(string sceneName)
     {
         // Requests made while a load or fade is in progress are dropped.
-        if (!isSceneLoadind && !Fader.Instance.inFade)
+        if (!isSceneLoading && !Fader.Instance.inFade)
         {
-            isSceneLoadind = true;
+            isSceneLoading = true;
 
             Fader.Instance.FadeIn(() =>
             {
@@ -44,9 +44,9 @@ public class SceneLoader
     /// </summary>
     public void LoadSceneWithoutFadeOut(string sceneName)
     {
-        if (!isSceneLoadind && !Fader.Instance.inFade)
+        if (!isSceneLoading && !Fader.Instance.inFade)
         {
-            isSceneLoadind = true;
+            isSceneLoading = true;
 
             Fader.Instance.FadeIn(() =>
             {
@@ -55,7 +55,7 @@ public class SceneLoader
         }
     }
 
-    private void LoadSceneAsyncWithoutFadeOut(string name) => SceneManager.LoadSceneAsync(name).completed += op => isSceneLoadind = false;
+    private void LoadSceneAsyncWithoutFadeOut(string name) => SceneManager.LoadSceneAsync(name).completed += op => isSceneLoading = false;
 
     private void LoadSceneAsync(string name) => SceneManager.LoadSceneAsync(name).completed += EndLoadScene;
 
@@ -66,7 +66,7 @@ public class SceneLoader
     public void EndLoadScene(AsyncOperation a)
     {
         a.completed -= EndLoadScene;
-        Fader.Instance.FadeOut(() => isSceneLoadind = false);
+        Fader.Instance.FadeOut(() => isSceneLoading = false);
     }
 
     

@@ -42,12 +42,12 @@ public class Shooter : MonoBehaviour
         _target = ServiceLocator.Instance.GetService<Character>();
     }
 
-    public void Reaload()
+    public void Reload()
     {
         animator?.SetTrigger("Reload");
     }
 
-    public void EndReaload()
+    public void EndReload()
     {
         ammoCount = baseAmmo;
     }
@@ -70,7 +70,7 @@ public class Shooter : MonoBehaviour
             yield return wait;
             // Skipped ticks do not use ammo, so the loop keeps waiting through transitions and
             // pauses.
-            if (player.IsInTransition||gm.IsGameStoped) continue;
+            if (player.IsInTransition||gm.IsGameStopped) continue;
             ammoCount--;
             shot.Play();
             animator?.SetTrigger("Shoot");

@@ -6,6 +6,6 @@ public class ShooterReactor : MonoBehaviour
 
     public void OnReload()
     {
-        shooter.EndReaload();
+        shooter.EndReload();
     }
 }

@@ -51,7 +51,7 @@ public class StartLocationBootstraper : LocationBootstraper
 
     public override void Respawn()
     {
-        ServiceLocator.Instance.GetService<GameManager>().IsGameStoped = true;
+        ServiceLocator.Instance.GetService<GameManager>().IsGameStopped = true;
         var pl = ServiceLocator.Instance.GetService<Player>();
         // Input stays off for the whole fade, and the player is moved to restartTarget instead of
         // to a door.
@@ -59,7 +59,7 @@ public class StartLocationBootstraper : LocationBootstraper
 
         Fader.Instance.FadeIn(() =>
         {
-            pl.SetBaseOnPostion(restartTarget);
+            pl.SetBaseOnPosition(restartTarget);
 
             Fader.Instance.FadeOut(() =>
             {

@@ -65,8 +65,8 @@ public class UpgradeSystem : MonoBehaviour
         }
 
         var ic = ServiceLocator.Instance.GetService<InputController>();
-        ic.OnMoveCursour += MoveCursour;
-        ic.OnUseCursour += UseCursor;
+        ic.OnMoveCursor += MoveCursor;
+        ic.OnUseCursor += UseCursor;
 
         for (int i = 0; i < isSelectPanels.Length; i++)
             isSelectPanels[i].SetActive(i == (int)_selectedButton);
@@ -95,7 +95,7 @@ public class UpgradeSystem : MonoBehaviour
         }
     }
 
-    private void MoveCursour(Vector2 delta)
+    private void MoveCursor(Vector2 delta)
     {
         pos += delta * sens;
         // Keeps the cursor within 256 of the centre on each axis. For example, x 250 plus 10 gives
@@ -188,8 +188,8 @@ public class UpgradeSystem : MonoBehaviour
         baseFace.SetActive(true);
 
         var input = ServiceLocator.Instance.GetService<InputController>();
-        input.OnMoveCursour -= MoveCursour;
-        input.OnUseCursour -= UseCursor;
+        input.OnMoveCursor -= MoveCursor;
+        input.OnUseCursor -= UseCursor;
         input.StopUpgradeSystemControl();
 
         var pl = ServiceLocator.Instance.GetService<Player>();

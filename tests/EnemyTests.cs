@@ -25,11 +25,11 @@ public class EnemyTests
         Engine.Wait(interval + 0.4f);
         Assert.Equal(1, Count<TrailRenderer>("Tracer(Clone)"));
         Assert.Equal(health - damage, player.PlayerChar.CurrentHealth);
-        Play.Map.IsGameStoped = true;
+        Play.Map.IsGameStopped = true;
         Engine.Wait(2 * interval);
         Assert.Equal(health - damage, player.PlayerChar.CurrentHealth);
         Assert.Equal(4, shooter.ammoCount);
-        Play.Map.IsGameStoped = false;
+        Play.Map.IsGameStopped = false;
         var wall = new GameObject("Wall");
         wall.transform.position = Vector3.Lerp(shooter.transform.position, player.transform.position, 0.5f);
         wall.transform.rotation = shooter.transform.rotation;

@@ -113,7 +113,7 @@ public static class Play
         var target = new GameObject("Target").transform;
         target.position = position;
         target.rotation = Quaternion.Euler(0, yaw, 0);
-        player.SetBaseOnPostion(target);
+        player.SetBaseOnPosition(target);
         Engine.Frame();
     }
 
