@@ -13,7 +13,7 @@ public class ArenaLocationBootstraper : LocationBootstraper
     [SerializeField]
     private Transform[] enemySpawns;
 
-    private GameObject[] enemys;
+    private GameObject[] enemies;
 
     public override void LoadData(Location loc, LocationDoors playerSpawn)
     {
@@ -28,7 +28,7 @@ public class ArenaLocationBootstraper : LocationBootstraper
         var l = loc as ArenaLocation;
         // Rebuilt on every entry. On a revisit it stays all null, so WaitKillEnemy opens the doors
         // at once.
-        enemys = new GameObject[enemySpawns.Length];
+        enemies = new GameObject[enemySpawns.Length];
         // Enemies spawn and doors lock only on the first visit to this location.
         if (!l.IsVisit)
         {
@@ -39,14 +39,14 @@ public class ArenaLocationBootstraper : LocationBootstraper
             var resources = new Dictionary<string, GameObject>();
             for (int i = 0; i < enemySpawns.Length; i++)
             {
-                var name = l.EnemysName[Random.Range(0, l.EnemysName.Length)];
+                var name = l.EnemyNames[Random.Range(0, l.EnemyNames.Length)];
                 if (!resources.ContainsKey(name))
                     resources[name] = Resources.Load<GameObject>(name);
 
-                enemys[i] = Instantiate(resources[name], enemySpawns[i].position, enemySpawns[i].rotation);
+                enemies[i] = Instantiate(resources[name], enemySpawns[i].position, enemySpawns[i].rotation);
                 // Instantiate puts objects in the active scene. Moving them into the spawn point's
                 // scene keeps them with this room.
-                SceneManager.MoveGameObjectToScene(enemys[i], enemySpawns[i].gameObject.scene);
+                SceneManager.MoveGameObjectToScene(enemies[i], enemySpawns[i].gameObject.scene);
             }
 
             DoorFWD.isCanOpen = false;
@@ -65,7 +65,7 @@ public class ArenaLocationBootstraper : LocationBootstraper
     {
         // Unity's null check is also true for destroyed objects. The doors open once every slot is
         // null.
-        yield return new WaitUntil(() => enemys.Sum(x => x == null ? 1 : 0) == enemys.Length);
+        yield return new WaitUntil(() => enemies.Sum(x => x == null ? 1 : 0) == enemies.Length);
         DoorFWD.isCanOpen = true;
         DoorBWD.isCanOpen = true;
         DoorLFT.isCanOpen = true;

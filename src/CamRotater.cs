@@ -16,7 +16,7 @@ public class CamRotater : MonoBehaviour
     private CamConfig _config;
     private InputController _inputController;
     private Quaternion _rotation;
-    private float _punchAspect;
+    private float _punchPitch;
     private Coroutine _punchCoroutine;
 
     [Inject]
@@ -43,11 +43,11 @@ public class CamRotater : MonoBehaviour
         // Restarting replaces the running punch rather than stacking a second one on it.
         if(_punchCoroutine != null) StopCoroutine(_punchCoroutine);
 
-        _punchCoroutine = StartCoroutine(DoPunchAspect());
+        _punchCoroutine = StartCoroutine(DoPunchPitch());
 
     }
 
-    private IEnumerator DoPunchAspect(){
+    private IEnumerator DoPunchPitch(){
         float t = 0;
 
         WaitForEndOfFrame wait = new WaitForEndOfFrame();
@@ -57,28 +57,28 @@ public class CamRotater : MonoBehaviour
 
             t+=Time.deltaTime;
 
-            _punchAspect = _config.punch.Evaluate(t) * _config.punchForce;
+            _punchPitch = _config.punch.Evaluate(t) * _config.punchForce;
         }
 
-        _punchAspect = 0;
+        _punchPitch = 0;
     }
 
     private void Update() {
 
         if(isActive){
-            Vector2 aspect = _playerController.CurrentDir * _config.walkRotateStrength;
+            Vector2 sway = _playerController.CurrentDir * _config.walkRotateStrength;
             
             
             _rotation = Quaternion.RotateTowards(
                 _rotation,
-                Quaternion.Euler(aspect.y + Mathf.Clamp(_playerController.YAspect, -1, 1), 0, -aspect.x),
+                Quaternion.Euler(sway.y + Mathf.Clamp(_playerController.VerticalSpeed, -1, 1), 0, -sway.x),
                 _config.walkRotateSpeed * Time.deltaTime
             );
 
 
 
             // The punch pitch is applied after the sway, in the local space of that sway.
-            cam.localRotation = _rotation * Quaternion.Euler(_punchAspect, 0, 0);
+            cam.localRotation = _rotation * Quaternion.Euler(_punchPitch, 0, 0);
         }
     }
 }

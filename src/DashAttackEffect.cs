@@ -14,7 +14,7 @@ public class DashAttackEffect : ActiveEffectOnButton
     /// </summary>
     private Collider[] _colliders = new Collider[10];
 
-    HashSet<GameObject> _gettedDamageCharacters = new HashSet<GameObject>();
+    HashSet<GameObject> _damagedCharacters = new HashSet<GameObject>();
 
     private Player _player;
 
@@ -69,10 +69,10 @@ public class DashAttackEffect : ActiveEffectOnButton
             for(int i = 0; i < result; i++)
             {
                 if(_colliders[i].gameObject != _character.gameObject
-                    && !_gettedDamageCharacters.Contains(_colliders[i].gameObject) 
+                    && !_damagedCharacters.Contains(_colliders[i].gameObject) 
                     && _colliders[i].TryGetComponent<Character>(out Character character))
                 {
-                    _gettedDamageCharacters.Add(_colliders[i].gameObject);
+                    _damagedCharacters.Add(_colliders[i].gameObject);
                     // Damage is truncated to int, e.g. 10 × 1.3 gives 13.
                     character.GetDamage((int)(_character.CurrentDamage * _damageScale), _character);
                 }
@@ -80,6 +80,6 @@ public class DashAttackEffect : ActiveEffectOnButton
         }
 
         // Cleared so the next dash can hit the same characters again.
-        _gettedDamageCharacters.Clear();
+        _damagedCharacters.Clear();
     }
 }

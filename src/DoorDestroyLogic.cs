@@ -29,10 +29,10 @@ public class DoorDestroyLogic : MonoBehaviour
     /// </summary>
     private void Death(Character sender)
     {
-        var t = Instantiate(destroyDoorPref);
-        t.transform.parent = door.transform.parent;
-        t.transform.localPosition = door.transform.localPosition;
-        t.transform.localRotation = Quaternion.Euler(0, 180, 0);
+        var debris = Instantiate(destroyDoorPref);
+        debris.transform.parent = door.transform.parent;
+        debris.transform.localPosition = door.transform.localPosition;
+        debris.transform.localRotation = Quaternion.Euler(0, 180, 0);
 
         AudioController audioController = Instantiate(Resources.Load<AudioController>("EffectAudio"), gameObject.transform.position, Quaternion.identity);
         audioController.SetAudioClip(clip);

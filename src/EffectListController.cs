@@ -49,7 +49,7 @@ public class EffectListController : MonoBehaviour
     }
     public IReadOnlyList<ActiveEffectOnButton> GetButtonEffects()
     {
-        var a = new List<ActiveEffectOnButton>();
+        var buttonEffects = new List<ActiveEffectOnButton>();
 
         foreach (var x in _effects)
         {
@@ -58,11 +58,11 @@ public class EffectListController : MonoBehaviour
             {
                 foreach (var q in x.Value)
                     if (q is ActiveEffectOnButton effect)
-                        a.Add(effect);
+                        buttonEffects.Add(effect);
             }
         }
 
-        return a;
+        return buttonEffects;
     }
 
     /// <summary>

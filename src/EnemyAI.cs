@@ -12,12 +12,12 @@ public class EnemyAI : MonoBehaviour
 
     private void Awake()
     {
-        var shoot = GetComponent<Shooter>();
+        var shooter = GetComponent<Shooter>();
         var agent = GetComponent<NavMeshAgent>();
-        fsm.AddState(new ShootInPlayer(shoot));
-        fsm.AddState(new ReloadState(shoot));
-        fsm.AddState(new RunAwayFromPlayer(shoot, agent));
-        fsm.AddState(new RunToPlayer(agent, shoot));
+        fsm.AddState(new ShootInPlayer(shooter));
+        fsm.AddState(new ReloadState(shooter));
+        fsm.AddState(new RunAwayFromPlayer(shooter, agent));
+        fsm.AddState(new RunToPlayer(agent, shooter));
         // The enemy starts by fleeing; the states switch among themselves through fsm.
         fsm.SetState<RunAwayFromPlayer>();
     }

@@ -226,12 +226,12 @@ public class LocationGenerator
 
 public class ArenaLocation : Location
 {
-    public string[] EnemysName;
+    public string[] EnemyNames;
 
     public bool IsVisit;
 
-    public ArenaLocation(string[] enemysName, string location, LocationType type, LocationDoors doors) : base(location, type, doors)
+    public ArenaLocation(string[] enemyNames, string location, LocationType type, LocationDoors doors) : base(location, type, doors)
     {
-        EnemysName = enemysName;
+        EnemyNames = enemyNames;
     }
 }

@@ -39,11 +39,11 @@ public class MeteorEffect : ActiveEffectWithRollBack
     /// </summary>
     private void OnSit(bool isPressed)
     {
-        if (isPressed && !_controller.IsBeenGrounded && !_isInRollback)
+        if (isPressed && !_controller.WasGrounded && !_isInRollback)
         {
             _isInRollback = true;
             // The downward speed is fixed here and is not a designer setting.
-            _controller.SetYAspect(-10);
+            _controller.SetVerticalSpeed(-10);
             _character.StartCoroutine(WaitToGrounded());
         }
     }

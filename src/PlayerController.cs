@@ -27,7 +27,7 @@ public class PlayerController : MonoBehaviour, IDisposable
     /// <summary>
     /// Vertical speed: positive is up.
     /// </summary>
-    private float _yAspect;
+    private float _verticalSpeed;
     private bool _isRunning;
     private bool _isSit;
     private Coroutine _coroutine;
@@ -44,20 +44,20 @@ public class PlayerController : MonoBehaviour, IDisposable
     [HideInInspector]
     public bool canMove = true;
 
-    private bool isBeenGrounded = false;
+    private bool wasGrounded = false;
     public CamController CamController => _camController;
-    public bool IsBeenGrounded => isBeenGrounded;
+    public bool WasGrounded => wasGrounded;
 
     public bool IsGrounded => _cc.isGrounded;
     
     public Vector2 CurrentDir => _currentDir;
 
-    public float YAspect
+    public float VerticalSpeed
     {
         get
         {
             // Reports vertical speed only while airborne, so sway tilt is zero on the ground.
-            if(!_cc.isGrounded) return _yAspect;
+            if(!_cc.isGrounded) return _verticalSpeed;
 
             return 0;
         }
@@ -82,8 +82,8 @@ public class PlayerController : MonoBehaviour, IDisposable
     public void LoadData(PlayerConfig config){
         _config = config;
     }
-    public void SetYAspect(float newY){
-        _yAspect = newY;
+    public void SetVerticalSpeed(float newY){
+        _verticalSpeed = newY;
     }
 
     public void AddJump(){
@@ -127,16 +127,16 @@ public class PlayerController : MonoBehaviour, IDisposable
         
         // Uses last frame's grounded state: on the first frame off a ledge, the downward speed kept
         // since landing is cleared so the fall starts from rest.
-        if(isBeenGrounded && !_cc.isGrounded && _yAspect < 0)
-            _yAspect = 0;
+        if(wasGrounded && !_cc.isGrounded && _verticalSpeed < 0)
+            _verticalSpeed = 0;
         if(!_cc.isGrounded)
-            _yAspect += _config.gravity * Time.deltaTime;
+            _verticalSpeed += _config.gravity * Time.deltaTime;
         
-        isBeenGrounded = _cc.isGrounded;
+        wasGrounded = _cc.isGrounded;
         
         // The jump count resets only while grounded with negative vertical speed, not just from
         // touching the ground.
-        if(isBeenGrounded && _cc.isGrounded && _yAspect < 0){
+        if(wasGrounded && _cc.isGrounded && _verticalSpeed < 0){
             _currentJump = 0;
         }
 
@@ -154,7 +154,7 @@ public class PlayerController : MonoBehaviour, IDisposable
         Vector3 walkDir = new Vector3(_currentDir.x, 0, _currentDir.y) * speed;
         Vector3 walkRotatedDir = rot * walkDir;
         
-        Vector3 currentDir = ComputeDirFromNormal(walkRotatedDir) + (Vector3.up * _yAspect) + _punchDir;
+        Vector3 currentDir = ComputeDirFromNormal(walkRotatedDir) + (Vector3.up * _verticalSpeed) + _punchDir;
 
         Debug.DrawRay(_cc.transform.position, currentDir);
         Move(currentDir);
@@ -178,15 +178,15 @@ public class PlayerController : MonoBehaviour, IDisposable
         _targetDir = direction;
     }
 
-    private void Run(bool isUp){
-        _isRunning = isUp;
+    private void Run(bool isPressed){
+        _isRunning = isPressed;
     }
 
     private void Jump(bool isJump){
         // Jumps allowed between resets equal _jumpCounts, which starts at 1.
         if(isJump && _currentJump < _jumpCounts){
             _currentJump++;
-            _yAspect = _config.jumpVelocity;
+            _verticalSpeed = _config.jumpVelocity;
         }
     }
 

@@ -5,9 +5,9 @@ public class ReloadState : BaseState
 {
     private Shooter _shooter;
 
-    public ReloadState(Shooter shoot)
+    public ReloadState(Shooter shooter)
     {
-        _shooter = shoot;
+        _shooter = shooter;
     }
 
     public override void Enter()

@@ -8,10 +8,10 @@ public class RunAwayFromPlayer : BaseState
 {
     private Shooter _shooter;
     private NavMeshAgent _agent;
-    public RunAwayFromPlayer(Shooter shoot, NavMeshAgent agent)
+    public RunAwayFromPlayer(Shooter shooter, NavMeshAgent agent)
     {
         _agent = agent;
-        _shooter = shoot;
+        _shooter = shooter;
     }
 
     public override void Enter()

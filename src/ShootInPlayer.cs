@@ -7,9 +7,9 @@ public class ShootInPlayer : BaseState
 {
     private Shooter _shooter;
 
-    public ShootInPlayer(Shooter shoot)
+    public ShootInPlayer(Shooter shooter)
     {
-        _shooter = shoot;
+        _shooter = shooter;
     }
 
     public override void Enter()

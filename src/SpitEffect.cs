@@ -49,9 +49,9 @@ public class SpitEffect : ActiveEffectOnButton
         float t = 0f;
         WaitForEndOfFrame wait = new WaitForEndOfFrame();
 
-        AudioController lazer = Object.Instantiate(Resources.Load<AudioController>("EffectAudio"), _character.transform.position, Quaternion.identity);
-        lazer.SetAudioClip(_clip);
-        lazer.Play();
+        AudioController audio = Object.Instantiate(Resources.Load<AudioController>("EffectAudio"), _character.transform.position, Quaternion.identity);
+        audio.SetAudioClip(_clip);
+        audio.Play();
 
         // A miss removes the projectile at once and deals no damage.
         if (Physics.Raycast(new Ray(camPos, _player.PlayerCamera.transform.forward * _distance), out RaycastHit hit, _distance, -1, QueryTriggerInteraction.Ignore))

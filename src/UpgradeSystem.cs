@@ -144,8 +144,8 @@ public class UpgradeSystem : MonoBehaviour
 
                 // Shows the sprite of the effect already bound to each button, so the player sees
                 // what a choice would replace.
-                foreach(var a in ServiceLocator.Instance.GetService<Player>().PlayerChar.EffectListController.GetButtonEffects())
-                    buttonPanels[(int)a.buttonForEffect].sprite = a.effect.sprite;
+                foreach(var buttonEffect in ServiceLocator.Instance.GetService<Player>().PlayerChar.EffectListController.GetButtonEffects())
+                    buttonPanels[(int)buttonEffect.buttonForEffect].sprite = buttonEffect.effect.sprite;
             }
             else
                 InjectUpgrade();
