@@ -70,7 +70,7 @@ public class Bootstraper : MonoBehaviour
         locationLoader.Initialize();
         _gameManager.Initialize();
         _inputController.Initialize();
-        this.playerController.Initialize();
+        playerController.Initialize();
         _camController.Initialize();
     }
 

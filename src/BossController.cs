@@ -33,7 +33,7 @@ public class BossController : MonoBehaviour
         // Only zone groups active at Start are collected; an empty result breaks DoDamageToPlayer.
         EvilsZoneController[] destroyers = FindObjectsByType<EvilsZoneController>(FindObjectsInactive.Exclude, FindObjectsSortMode.None);
         // Needs a Player registered with the service locator before this Start runs.
-        Transform target = (ServiceLocator.Instance.GetService<Player>() as Player).transform;
+        Transform target = ServiceLocator.Instance.GetService<Player>().transform;
         fsm.AddState(new DoDamageToPlayer(target, animator, agent, distanceForRun, timeToSpawn, destroyers));
         fsm.AddState(new RunAwayFromPlayerBoss(target, animator, agent, distanceForBreakDist, timeToSpawnDestroyer, destroyer));
 

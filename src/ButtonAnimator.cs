@@ -81,7 +81,7 @@ public class ButtonAnimator : MonoBehaviour
             {
                 onReleaseAction.Invoke();
             }
-        }).SetUpdate(true); ;
+        }).SetUpdate(true);
     }
 
     private void OnButtonHoverEnter(Button button)

@@ -41,7 +41,7 @@ public class CamController : System.IDisposable
     /// Yaw is wrapped into 0..360, so -90 is stored as 270.
     /// </summary>
     public void SetCurrentY(float value){
-        _currentY = Mathf.Repeat(value, 360);;
+        _currentY = Mathf.Repeat(value, 360);
         _cam.transform.localRotation = Quaternion.Euler(_currentX, _currentY, 0);
     }
     public void SetCurrentX(float value){

@@ -63,8 +63,7 @@ public class Character : MonoBehaviour
     public void SetParamsToMax()
     {
         var parameterEffects = effectController.GetEffectBy<ParameterEffectSO>()
-            .Where(x => x is ParameterEffect)
-            .Select(x => x as ParameterEffect);
+            .OfType<ParameterEffect>();
 
         // A character at full health stays at full health when max changes; otherwise current
         // health is only capped.

@@ -34,7 +34,7 @@ public class HandAnimation : MonoBehaviour
     {
         animator.SetTrigger($"Attack{currentAttack}");
         // Cycles 1, 2, 3, 1. For example, 3 % 3 + 1 gives 1.
-        currentAttack = ((currentAttack) % 3) + 1;
+        currentAttack = currentAttack % 3 + 1;
     }
 
    

@@ -161,7 +161,8 @@ public class InputController: IDisposable
     public void OnRunAction(InputAction.CallbackContext context)
     {
         OnRun?.Invoke(context.phase == InputActionPhase.Started);
-    }public void OnLMBAction(InputAction.CallbackContext context)
+    }
+    public void OnLMBAction(InputAction.CallbackContext context)
     {
         OnLMB?.Invoke(context.phase == InputActionPhase.Started);
     }

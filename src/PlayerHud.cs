@@ -16,8 +16,8 @@ public class PlayerHud : MonoBehaviour
     /// The text is not filled here; it first changes on damage or heal.
     /// </summary>
     private void Start() {
-        hpBar.maxValue = (float)player.MaxHealth;
-        hpBar.value = (float)player.CurrentHealth;
+        hpBar.maxValue = player.MaxHealth;
+        hpBar.value = player.CurrentHealth;
     }
     private void OnEnable(){
         player.EffectListController.OnGetActiveButtonEffects += OnGetButtonSkill;
@@ -42,19 +42,19 @@ public class PlayerHud : MonoBehaviour
     private void OnHeal(int value){
         hpText.text = $"{player.CurrentHealth}/{player.MaxHealth}";
 
-        hpBar.maxValue = (float)player.MaxHealth;
-        hpBar.value = (float)player.CurrentHealth;
+        hpBar.maxValue = player.MaxHealth;
+        hpBar.value = player.CurrentHealth;
     }
     private void OnGetDamage(int damage, Character sender){
         hpText.text = $"{player.CurrentHealth}/{player.MaxHealth}";
         
-        hpBar.maxValue = (float)player.MaxHealth;
-        hpBar.value = (float)player.CurrentHealth;
+        hpBar.maxValue = player.MaxHealth;
+        hpBar.value = player.CurrentHealth;
     }
 
     private void OnDeath(Character sender){
         // Death shows zero whatever CurrentHealth holds; maxValue is not refreshed here.
-        hpText.text = $"{0}/{player.MaxHealth}";
+        hpText.text = $"0/{player.MaxHealth}";
 
         hpBar.value = 0;
     }

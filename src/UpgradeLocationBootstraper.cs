@@ -12,10 +12,9 @@ public class UpgradeLocationBootstraper : LocationBootstraper
     public override void LoadData(Location loc, LocationDoors playerSpawn)
     {
         ServiceLocator.Instance.GetService<AudioSource>().Stop();
-        var l = loc as UpgradeLocation;
         // The terminal reads UpgradeUsed from the location, so a used terminal stays locked on
         // later visits.
-        upgradePC.LoadData(l);
+        upgradePC.LoadData(loc as UpgradeLocation);
         base.LoadData(loc, playerSpawn);
     }
 }

@@ -192,7 +192,6 @@ public class UpgradeSystem : MonoBehaviour
         input.OnUseCursor -= UseCursor;
         input.StopUpgradeSystemControl();
 
-        var pl = ServiceLocator.Instance.GetService<Player>();
         var camTransform = Camera.main.transform;
 
         DOTween.Sequence()
