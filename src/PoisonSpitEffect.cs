@@ -71,7 +71,7 @@ public class PoisonSpitEffect : ActiveEffectOnButton
 
         // Nothing is spawned beyond the spit and sound if the ray hits nothing within distance;
         // the spit object is then removed.
-        if (Physics.Raycast(new Ray(camPos, _player.PlayerCamera.transform.forward * _distance), out RaycastHit hit, _distance, ~0,  QueryTriggerInteraction.Ignore))
+        if (Physics.Raycast(new Ray(camPos, _player.PlayerCamera.transform.forward * _distance), out RaycastHit hit, _distance, Physics.AllLayers, QueryTriggerInteraction.Ignore))
         {
             // Flight time grows with hit distance, e.g. 5 units at 0.1 gives 0.5 s.
             float duration = hit.distance * _spitDuration;

@@ -24,7 +24,7 @@ public class RunToPlayer : BaseState
         Transform target = _shooter.Target.transform;
         // Switches to shooting only when the first non-trigger hit within 100 units is the player
         // itself; any blocker keeps the chase going.
-        if (Physics.Raycast(new Ray(_agent.transform.position,target.position- _agent.transform.position), out RaycastHit hit, 100f, -1, QueryTriggerInteraction.Ignore))
+        if (Physics.Raycast(new Ray(_agent.transform.position,target.position- _agent.transform.position), out RaycastHit hit, 100f, Physics.AllLayers, QueryTriggerInteraction.Ignore))
         {
             if(hit.collider.gameObject == target.gameObject)
             {

@@ -90,7 +90,7 @@ public class Shooter : MonoBehaviour
         RaycastHit hit;
         // Misses beyond bulletDistance draw no tracer and have no effect; trigger colliders are
         // ignored.
-        if(Physics.Raycast(new Ray(_shooter.gameObject.transform.position, dir), out hit, bulletDistance, -1, QueryTriggerInteraction.Ignore))
+        if(Physics.Raycast(new Ray(_shooter.gameObject.transform.position, dir), out hit, bulletDistance, Physics.AllLayers, QueryTriggerInteraction.Ignore))
         {
             System.Action act;
             // The hit is resolved now, but damage or the decal is applied only after the tracer

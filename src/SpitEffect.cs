@@ -54,7 +54,7 @@ public class SpitEffect : ActiveEffectOnButton
         audio.Play();
 
         // A miss removes the projectile at once and deals no damage.
-        if (Physics.Raycast(new Ray(camPos, _player.PlayerCamera.transform.forward * _distance), out RaycastHit hit, _distance, -1, QueryTriggerInteraction.Ignore))
+        if (Physics.Raycast(new Ray(camPos, _player.PlayerCamera.transform.forward * _distance), out RaycastHit hit, _distance, Physics.AllLayers, QueryTriggerInteraction.Ignore))
         {
             // Flight time grows with distance: a hit at 10 units with spitDuration 2 takes 20
             // seconds for t to reach 1.
