@@ -1,6 +1,5 @@
 using UnityEngine;
 using Zenject;
-using static UnityEngine.GraphicsBuffer;
 
 public class GameManager
 {

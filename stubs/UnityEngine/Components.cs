@@ -180,7 +180,4 @@ namespace UnityEngine
     {
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = "Sprite" };
     }
-
-    /// <summary>Only named by a <c>using static</c> in the game code.</summary>
-    public class GraphicsBuffer { }
 }
