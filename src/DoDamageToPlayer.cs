@@ -19,9 +19,9 @@ public class DoDamageToPlayer : BaseState
 
     private float _timeToSpawnDestroyer;
 
-    private float _deltaTime;
+    private float _timeSinceSpawn;
 
-    private int effect = Animator.StringToHash("IsUseEffect");
+    private int isUseEffect = Animator.StringToHash("IsUseEffect");
 
     private EvilsZoneController[] _destroyers;
     public DoDamageToPlayer(Transform target, Animator animator, NavMeshAgent agent, float distanceForRun, float timeToSpawnDestroyer, EvilsZoneController[] destroyers)
@@ -45,17 +45,17 @@ public class DoDamageToPlayer : BaseState
     /// </summary>
     public void SpawnKillZones()
     {
-        _deltaTime = 0;
+        _timeSinceSpawn = 0;
 
-        _animator.SetTrigger(effect);
+        _animator.SetTrigger(isUseEffect);
         _destroyers[_currentAttack].Enable();
         _currentAttack = (_currentAttack + 1) % _destroyers.Length;
     }
 
     public override void Update()
     {
-        _deltaTime += Time.deltaTime;
-        if (_deltaTime > _timeToSpawnDestroyer)
+        _timeSinceSpawn += Time.deltaTime;
+        if (_timeSinceSpawn > _timeToSpawnDestroyer)
         {
             // sqrMagnitude is compared with an unsquared value: with distanceForRun 25 the boss
             // runs when the player is within 5 units.
@@ -68,7 +68,7 @@ public class DoDamageToPlayer : BaseState
 
         // Reaching this point after the interval means the player was not close, so the next group
         // is activated and the timer resets.
-        if (_deltaTime > _timeToSpawnDestroyer)
+        if (_timeSinceSpawn > _timeToSpawnDestroyer)
         {
             SpawnKillZones();
         }

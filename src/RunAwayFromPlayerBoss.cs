@@ -9,7 +9,7 @@ public class RunAwayFromPlayerBoss : BaseState
 
     float _distanceForBreak;
     float _timeToSpawnDestroyer;
-    float _deltaTime;
+    float _timeSinceSpawn;
 
     int isWalk = Animator.StringToHash("IsWalk");
 
@@ -31,7 +31,7 @@ public class RunAwayFromPlayerBoss : BaseState
     {
         _agent.isStopped = false;
         _animator.SetBool(isWalk, true);
-        _deltaTime = 0;
+        _timeSinceSpawn = 0;
     }
 
     public override void Update()
@@ -46,7 +46,7 @@ public class RunAwayFromPlayerBoss : BaseState
 
         _agent.SetDestination(temp);
 
-        _deltaTime += Time.deltaTime;
+        _timeSinceSpawn += Time.deltaTime;
 
 
         // _distanceForBreak is compared with a squared distance, so a break at 10 units needs a
@@ -59,10 +59,10 @@ public class RunAwayFromPlayerBoss : BaseState
         {
             // While still close, a destroyer is spawned at the player's position every
             // _timeToSpawnDestroyer seconds, and the timer restarts after each spawn.
-            if (_deltaTime > _timeToSpawnDestroyer)
+            if (_timeSinceSpawn > _timeToSpawnDestroyer)
             {
                 Object.Instantiate(_destroyer, _target.position, Quaternion.identity);
-                _deltaTime = 0;
+                _timeSinceSpawn = 0;
             }
         }
     }
